@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using DG.Tweening;
+using UnityEngine.UI;
+
+/// <summary>
+/// Carries the screen that opened the premium dialog.
+/// </summary>
+class VIPDialogParam : IDialogParam
+{
+    public string Source { get; protected set; }
+
+    public VIPDialogParam(string source)
+    {
+        Source = source;
+    }
+}
