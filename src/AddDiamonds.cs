@@ -1,6 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using Reg;
+using static Reg;
 
 /// <summary>
 /// Flies between 1 and 5 diamonds to the counter, then fires the sound, the counter animation and

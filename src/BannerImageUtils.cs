@@ -13,8 +13,7 @@ public class BannerImageUtils : MonoBehaviour
 	public void Init(double time, string msg)
 	{
 		msgText.text = msg;
-		// The countdown repeats when it reaches its end, so the banner keeps cycling.
-		countDown.StartCountDown(time, repeat: true);
+		countDown.StartCountDown(time, autoRun: true);
 	}
 
 	private void Awake()

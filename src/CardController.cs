@@ -1,5 +1,4 @@
 using System;
-using GameDataController;
 
 /// <summary>
 /// Singleton that owns the seven-day subscription card: the card offered by config and the record

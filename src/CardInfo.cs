@@ -1,4 +1,3 @@
-using DP.Core.Utils;
 using SimpleJSON;
 
 /// <summary>

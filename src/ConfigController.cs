@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using SimpleJSON;
-using GameDataController;
 
 /// <summary>
 /// Serves config values by key from the remote config string, falling back to the bundled Global

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SimpleJSON;
-using DP.CrossWord;
 
 /// <summary>
 /// Crossword level whose JSON is kept and parsed only when PrepareLevel is called.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Studio.Evviria;
 public class DailyChallengeUnlockedTriggerContidion : TriggerBaseCondition
 {
     public override bool Detect(TriggerBaseContext ctx)

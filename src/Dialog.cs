@@ -1,5 +1,4 @@
 using System;
-using DP.Core.Utils;
 using UnityEngine;
 
 /// <summary>

@@ -53,7 +53,7 @@ public class EventItem : MonoBehaviour
             originalDiamondText.text = string.Format("{0}", skuInfo.OriginalDiamond);
         }
         diamondText.text = string.Format("{0}", skuInfo.Diamond);
-        countDown.StartCountDown(time, autoReset: true);
+        countDown.StartCountDown(time, autoRun: true);
     }
 
     private void OnCountDown(double time)

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using FindLevelData;
+using static FindLevelData;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -73,10 +73,10 @@ public abstract class GameController<T, E> : BaseController
         Reg.EventDispatcher.AddEventListener<AppEvent<string>>("videoRewarded", OnVideoRewarded);
         Reg.EventDispatcher.AddEventListener<AppEvent>("videoClosed", OnVideoClosed);
         Reg.EventDispatcher.AddEventListener<AppEvent<string>>("luckyVideoRewarded", OnLuckySpinVideoRewarded);
-        Reg.EventDispatcher.AddEventListener<AppEvent<string>>("luckyVideoClosed", OnLuckySpinVideoClosed);
+        Reg.EventDispatcher.AddEventListener<AppEvent>("luckyVideoClosed", OnLuckySpinVideoClosed);
         // Notification-driven spin ads share the handlers of the in-game spin ad.
         Reg.EventDispatcher.AddEventListener<AppEvent<string>>("luckyNotifyVideoRewarded", OnLuckySpinVideoRewarded);
-        Reg.EventDispatcher.AddEventListener<AppEvent<string>>("luckyNotifyVideoClosed", OnLuckySpinVideoClosed);
+        Reg.EventDispatcher.AddEventListener<AppEvent>("luckyNotifyVideoClosed", OnLuckySpinVideoClosed);
 
         Reg.EventDispatcher.AddEventListener<AppEvent>("showSaleLabel", ShowSaleLabel);
         Reg.EventDispatcher.AddEventListener<AppEvent>("hideSaleLabel", HideSaleLabel);
@@ -116,9 +116,9 @@ public abstract class GameController<T, E> : BaseController
         Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("videoRewarded", OnVideoRewarded);
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("videoClosed", OnVideoClosed);
         Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("luckyVideoRewarded", OnLuckySpinVideoRewarded);
-        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("luckyVideoClosed", OnLuckySpinVideoClosed);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("luckyVideoClosed", OnLuckySpinVideoClosed);
         Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("luckyNotifyVideoRewarded", OnLuckySpinVideoRewarded);
-        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("luckyNotifyVideoClosed", OnLuckySpinVideoClosed);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("luckyNotifyVideoClosed", OnLuckySpinVideoClosed);
 
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("showSaleLabel", ShowSaleLabel);
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("hideSaleLabel", HideSaleLabel);

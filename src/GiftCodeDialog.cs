@@ -54,7 +54,7 @@ public class GiftCodeDialog : Dialog
         var status = response.status;
         switch (status) 
         {
-            case GiftCodeResponse.Status.Success:
+            case GiftCodeResponse.Status.Ok:
                 {
                     PlatformUtils.ReportEvent("gift_code", "success_callback", requestCode);
                     Close();

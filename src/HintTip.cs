@@ -1,4 +1,4 @@
-using Reg;
+using static Reg;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System;
-using FrameWork.ResourceManager;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Dialog;
+using static Dialog;
 using DG.Tweening;
 
 /// <summary>

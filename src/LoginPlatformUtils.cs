@@ -60,7 +60,7 @@ public class LoginPlatformUtils {
     /// Overwrites local balance, level and challenge count with the cloud record.
     /// </summary>
     public static void RestoreRecordData(SyncRecord syncRecord) {
-        CurrencyController.SetBalance(syncRecord.diamond, forceOverwrite: true);
+        CurrencyController.SetBalance(syncRecord.diamond);
         MonoSingleton<LevelController>.Instance.SetCurrentLevelOrdinal(syncRecord.level);
         MonoSingleton<RewardsController>.Instance.SetChallengeCount(syncRecord.daily_level);
         MonoSingleton<LevelController>.Instance.TryGetNoLevels();

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Reg;
+using static Reg;
 using UnityEngine;
 
 /// <summary>
@@ -58,7 +58,7 @@ public class MoreModesDialog : Dialog
             mode.currentLevel = currentLevel;
             mode.isHasKeyword = isHasKeyword;
             // Classic and Daily are left out of this list.
-            if (mode.Type == PlayMode.Classic || mode.Type == PlayMode.Daily)
+            if (mode.Type == PlayMode.Play || mode.Type == PlayMode.Daily)
             {
                 continue;
             }
@@ -99,7 +99,7 @@ public class MoreModesDialog : Dialog
             var newItem = Instantiate<HomeButtonItem>(itemPrefab, scrollContent);
             float height = newItem.GetComponent<RectTransform>().sizeDelta.y;
             newItem.UpdatePosition(new Vector2(0, positionOffsetY));
-            newItem.SetElementData(mode);
+            newItem.SetElementData(mode, i);
             positionOffsetY -= height;
         }
 

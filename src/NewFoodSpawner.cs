@@ -21,7 +21,7 @@ public class NewFoodSpawner : MonoBehaviour
 
 	public void Initialize()
 	{
-		this.foodsPooler = new MonoPooler<Food>(this.foodPrefab, 4, 4, null);
+		this.foodsPooler = new MonoPooler<Food>(this.foodPrefab, 4, 4);
 	}
 
 	public void Deinitialize()

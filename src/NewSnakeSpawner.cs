@@ -21,7 +21,7 @@ public class NewSnakeSpawner : MonoBehaviour
 
 	public void Initialize()
 	{
-		this.blocksPooler = new MonoPooler<NewSnakeBlock>(this.blockPrefab, 4, 4, null);
+		this.blocksPooler = new MonoPooler<NewSnakeBlock>(this.blockPrefab, 4, 4);
 	}
 
 	public void Deinitialize()

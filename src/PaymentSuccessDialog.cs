@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Reg;
+using static Reg;
 
 /// <summary>
 /// AnimDiamondNum is clamped to 1..10: 25 becomes 10, 0 or negative becomes 1.

@@ -121,14 +121,14 @@ public class PlatformUtils {
     /// <summary>
     /// Logged to the Unity console on every platform, even when nothing is sent.
     /// </summary>
-    public static void ReportEvent(string category, string action, string label) {
+    public static void ReportEvent(string category, string action, string label = "") {
         if (Application.platform == RuntimePlatform.Android && analyticsHelperClass != null) {
             analyticsHelperClass.CallStatic("sendEvents", category, action, label);
         }
         Debug.Log("Analytics.SE: " + category + "," + action + "," + label);
     }
 
-    public static void ReportRealTimeEvent(string category, string action, string label) {
+    public static void ReportRealTimeEvent(string category, string action, string label = "") {
         if (Application.platform == RuntimePlatform.Android && analyticsHelperClass != null) {
             analyticsHelperClass.CallStatic("sendRealTimeEvents", category, action, label);
         }

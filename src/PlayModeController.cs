@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
-using Ads;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 

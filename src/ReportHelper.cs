@@ -156,7 +156,7 @@ public class ReportHelper
         PlatformUtils.ReportEvent("use_free_hint", action, label);
     }
 
-    public static void NewFreeHint(string action, string label)
+    public static void NewFreeHint(string action, string label = "")
     {
         PlatformUtils.ReportEvent("video_panel", action, label);
     }

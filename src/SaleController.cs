@@ -27,7 +27,7 @@ public class SaleController : MonoSingleton<SaleController>
 		TryTriggerSale(isNewLevelUnlocked, !UserStrategy.IsFirstLaunch());
 	}
 
-	public void TryTriggerSale(bool isNewLevelUnlocked, bool forceTrigger)
+	public void TryTriggerSale(bool isNewLevelUnlocked, bool forceTrigger = false)
 	{
 		var showSaleTriggerContext = new ShowSaleTriggerContext
 		{

@@ -1,4 +1,3 @@
-using Studio.Evviria;
 using UnityEngine;
 /// <summary>
 /// Trigger context with one flag beyond the empty base, ignoreUnlockedLevel.

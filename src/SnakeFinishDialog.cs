@@ -75,11 +75,11 @@ public class SnakeFinishDialog : Dialog
         }
         isInited = false;
         Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeRewardVideoRewarded", OnVideoReward);
-        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeRewardVideoLoaded", OnVideoLoaded);
-        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeRewardVideoClosed", OnVideoClosed);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("newModeRewardVideoLoaded", OnVideoLoaded);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("newModeRewardVideoClosed", OnVideoClosed);
         Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeReviveVideoRewarded", OnVideoReward);
-        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeReviveVideoLoaded", OnVideoLoaded);
-        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeReviveVideoClosed", OnVideoClosed);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("newModeReviveVideoLoaded", OnVideoLoaded);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent>("newModeReviveVideoClosed", OnVideoClosed);
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ public class TimeLimitedLevelController : GameController<TimeLimitedLevelInfo, A
 
         Reg.EventDispatcher.AddEventListener<AppEvent>("timeLimitedStart", OnLevelStart);
         Reg.EventDispatcher.AddEventListener<AppEvent>("operationBegan", OnOperationBegan);
-        Reg.EventDispatcher.AddEventListener<AppEvent<string>>("operationEnded", OnOperationEnded);
+        Reg.EventDispatcher.AddEventListener<AppEvent<string, int[]>>("operationEnded", OnOperationEnded);
         Reg.EventDispatcher.AddEventListener<AppEvent<Dialog.DialogType>>("dialogOpened", OnDialogOpened);
         Reg.EventDispatcher.AddEventListener<AppEvent<Dialog.DialogType>>("dialogsCleared", OnDialogsCleared);
         Reg.EventDispatcher.AddEventListener<AppEvent<int>>("showHint", OnShowHint);
@@ -84,7 +84,7 @@ public class TimeLimitedLevelController : GameController<TimeLimitedLevelInfo, A
 
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("timeLimitedStart", OnLevelStart);
         Reg.EventDispatcher.RemoveEventListener<AppEvent>("operationBegan", OnOperationBegan);
-        Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("operationEnded", OnOperationEnded);
+        Reg.EventDispatcher.RemoveEventListener<AppEvent<string, int[]>>("operationEnded", OnOperationEnded);
         Reg.EventDispatcher.RemoveEventListener<AppEvent<Dialog.DialogType>>("dialogOpened", OnDialogOpened);
         Reg.EventDispatcher.RemoveEventListener<AppEvent<Dialog.DialogType>>("dialogsCleared", OnDialogsCleared);
         Reg.EventDispatcher.RemoveEventListener<AppEvent<int>>("showHint", OnShowHint);
@@ -200,7 +200,7 @@ public class TimeLimitedLevelController : GameController<TimeLimitedLevelInfo, A
         GuideController.instance.Done(Guide.GuideType.SwipeToFormAWord);
     }
 
-    protected void OnOperationEnded(AppEvent<string> evt)
+    protected void OnOperationEnded(AppEvent<string, int[]> evt)
     {
         DisplaySwipeToFormAWordGuide();
     }

@@ -70,11 +70,9 @@ public class TimeLimitedRewardDialog : Dialog
             isInited = false;
             tweener.Kill(false);
             tweener = null;
-            // Listeners are removed with AppEvent<string> but two were added with AppEvent in
-            // OnShow, so the types here must match those for removal to take effect.
             Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeRewardVideoRewarded", OnVideoReward);
-            Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeRewardVideoLoaded", OnVideoLoaded);
-            Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("newModeRewardVideoClosed", OnVideoClosed);
+            Reg.EventDispatcher.RemoveEventListener<AppEvent>("newModeRewardVideoLoaded", OnVideoLoaded);
+            Reg.EventDispatcher.RemoveEventListener<AppEvent>("newModeRewardVideoClosed", OnVideoClosed);
         }
     }
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Reg;
+using static Reg;
 
 /// <summary>
 /// Tip asks the player to tilt the phone; Hand asks for a tap.

@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using MyFrame.Event;
 using UnityEngine;
 using UnityEngine.UI;
 using SimpleJSON;

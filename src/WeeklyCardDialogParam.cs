@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
-using SuperScrollView;
 
 /// <summary>
 /// Carries the card record and current day for the weekly-card dialog; both are fixed after

@@ -64,7 +64,7 @@ public class WordCollectionItem : ScrollGridViewElement<WordDataFormat.WordItem>
                 {
                     definition
                 };
-                MonoSingleton<DialogController>.Instance.ShowDialog(Dialog.DialogType.WordCardDialog, DialogShow.DialogShow, new DictionaryDialogParam(phraseDefinitions));
+                MonoSingleton<DialogController>.Instance.ShowDialog(Dialog.DialogType.DictionaryDialog, DialogShow.OVER_CURRRENT, new DictionaryDialogParam(phraseDefinitions));
                 FirebaseAnalyticsUtil.recordUserBehavior("Collection_word");
             }
         }

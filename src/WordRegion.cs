@@ -393,6 +393,25 @@ public class WordRegion : DisplayZone<CrossAnswerInfo>
        
     }
 
+    /// <summary>
+    /// Reports the answer still hidden with the most misses, or miss 0 and no answer when there is
+    /// none; missDict keeps its counts, so each report gives the current state.
+    /// </summary>
+    private void ReportCurrentMiss()
+    {
+        string answer = null;
+        int count = 0;
+        foreach (KeyValuePair<string, int> kvp in missDict)
+        {
+            if (kvp.Value > count && !wordAnswers.Exists(x => x.IsShown && x.answerInfo.word == kvp.Key))
+            {
+                answer = kvp.Key;
+                count = kvp.Value;
+            }
+        }
+        PlatformUtils.ReportCurrentMiss(count, answer, LevelController.Instance.GetCurrentLevelOrdinal());
+    }
+
     private void OnApplicationQuit()
     {
         // 反馈猜错单词

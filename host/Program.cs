@@ -1,0 +1,10 @@
+using System;
+
+// The start: does Unity's part for the game's scripts (see README).
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        return 0;
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class ComponentExtensions
+{
+    /// <summary>
+    /// Shows or hides the component's whole GameObject.
+    /// </summary>
+    public static void SetActive(this Component component, bool value)
+    {
+        component.gameObject.SetActive(value);
+    }
+
+    /// <summary>
+    /// Changes only the alpha and keeps the tint.
+    /// </summary>
+    public static void SetAlpha(this Graphic graphic, float alpha)
+    {
+        Color color = graphic.color;
+        color.a = alpha;
+        graphic.color = color;
+    }
+}

@@ -1,0 +1,6 @@
+public enum HangmanStatus
+{
+    Hanging,
+    Success,
+    Failure
+}

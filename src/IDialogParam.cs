@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the objects handed to Dialog.SetDialogParam; each dialog casts to its own type.
+/// </summary>
+public interface IDialogParam
+{
+}

@@ -1,0 +1,6 @@
+public enum LevelDifficulty
+{
+    Easy,
+    Normal,
+    Hard
+}

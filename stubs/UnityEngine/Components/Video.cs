@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.Video's VideoPlayer (no Unity on .NET): it holds its settings and plays
+// nothing, so Prepare never completes and prepareCompleted is never raised (as for a video that
+// cannot be loaded).
+namespace UnityEngine.Video
+{
+    public class VideoPlayer : Behaviour
+    {
+        public delegate void EventHandler(VideoPlayer source);
+
+        public event EventHandler prepareCompleted;
+
+        public event EventHandler loopPointReached;
+
+        public RenderTexture targetTexture { get; set; }
+
+        public string url { get; set; } = "";
+
+        public bool isLooping { get; set; }
+
+        public void Prepare() { }
+
+        public void Play() { }
+
+        public void Stop() { }
+    }
+}

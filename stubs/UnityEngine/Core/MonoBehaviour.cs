@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.MonoBehaviour (no Unity on .NET): coroutines and Invoke by method name,
+// run by EngineLoop's frame call.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
+
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = GameObject.FindMessageMethod(GetType(), methodName, value);
+            if (m == null) return null;
+            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
+        }
+
+        public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutine(this, routine); }
+
+        public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutine(this, routine); }
+
+        public void StopCoroutine(string methodName) { EngineLoop.StopCoroutine(this, methodName); }
+
+        public void StopAllCoroutines() { EngineLoop.StopAllCoroutines(this); }
+
+        public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time, -1f); }
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.Invoke(this, methodName, time, repeatRate); }
+
+        public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
+
+        public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
+
+        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
+
+        public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+}
