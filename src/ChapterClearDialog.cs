@@ -49,6 +49,12 @@ public class ChapterClearDialog : Dialog
 
 	private bool isShowRewardAnim;
 
+	private void Awake()
+	{
+		// The word grid must be set up before SetDataSource, as in WordCollectionDialog.
+		scrollView.Init();
+	}
+
 	protected override void OnDestroy()
 	{
 		Cleanup();
@@ -66,6 +72,7 @@ public class ChapterClearDialog : Dialog
 			Reg.EventDispatcher.RemoveEventListener<AppEvent>("supplyVideoClosed", OnVideoClosed);
 			watchADButton.onClick.RemoveAllListeners();
 			continueButton.onClick.RemoveAllListeners();
+			scrollView.Dispose();
 		}
 	}
 
@@ -101,12 +108,14 @@ public class ChapterClearDialog : Dialog
 	}
 
 	/// <summary>
-	/// The bonus is 0 unless this is the hangman's first success on the frontier level.
+	/// The bonus is 0 unless this is the hangman's first success on the frontier level; it shows
+	/// only when paid.
 	/// </summary>
 	private void PayHangmanBonus()
 	{
-		hangmanBonusObject.SetActive(currentParam.HasHangmanRecord);
-		if (currentParam.HasHangmanRecord && currentParam.HangmanBonus > 0)
+		bool isPaid = currentParam.HasHangmanRecord && currentParam.HangmanBonus > 0;
+		hangmanBonusObject.SetActive(isPaid);
+		if (isPaid)
 		{
 			hangmanBonusText.text = "+" + currentParam.HangmanBonus;
 			CurrencyController.ChangeBalanceBy(currentParam.HangmanBonus, true);

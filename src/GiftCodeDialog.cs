@@ -45,7 +45,7 @@ public class GiftCodeDialog : Dialog
     }
 
     /// <summary>
-    /// Any status other than Success unlocks the submit button so the player can retry; requestCode
+    /// Any status other than Ok unlocks the submit button so the player can retry; requestCode
     /// is cleared in every case.
     /// </summary>
     void OnGiftCodeCompleted(AppEvent<GiftCodeResponse> evt) 

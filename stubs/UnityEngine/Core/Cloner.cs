@@ -77,6 +77,12 @@ namespace UnityEngine
                 bool own = t.Assembly == engine;
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
+                    if (own && f.GetValue(source) is Events.UnityEvent e && f.GetValue(target) is Events.UnityEvent copy)
+                    {
+                        foreach (KeyValuePair<Component, string> call in e.persistent)
+                            copy.persistent.Add(new KeyValuePair<Component, string>((Component)Copy(call.Key, map, own, 0), call.Value));
+                        continue;
+                    }
                     if (f.IsInitOnly || (!own && !Serialized(f))) continue;
                     object value = f.GetValue(source);
                     if (!own && !SerializableValue(f.FieldType)) continue;

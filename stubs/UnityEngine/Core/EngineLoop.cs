@@ -96,6 +96,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (GameObject root in GameObject.SceneRoots().ToList()) Guard(() => DestroyNow(root));
             Resetting?.Invoke();
             foreach (GameObject go in GameObject.SceneObjects()) go.isDestroyed = true;
             GameObject.ForgetAll();

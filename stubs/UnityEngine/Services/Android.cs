@@ -27,6 +27,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Func<object[], object>> handlers = new Dictionary<string, Func<object[], object>>();
         public static readonly List<string> calls = new List<string>();
+        static readonly List<Action> services = new List<Action>();
 
         static AndroidDevice()
         {
@@ -34,7 +35,16 @@ namespace UnityEngine
             {
                 handlers.Clear();
                 calls.Clear();
+                foreach (Action install in services) install();
             };
+        }
+
+        // A device-side service (billing, video, sign-in...) plugs its handlers in here; they are
+        // plugged in again after every reset.
+        public static void AddService(Action install)
+        {
+            services.Add(install);
+            install();
         }
 
         public static void Handle(string className, string method, Func<object[], object> answer)

@@ -28,6 +28,9 @@ namespace UnityEngine
             public readonly List<KeyValuePair<Component, JObject>> components = new List<KeyValuePair<Component, JObject>>();
         }
 
+        // Fields a view sets to null on purpose stay null (a field left out gets a placeholder).
+        static readonly HashSet<KeyValuePair<object, string>> setNull = new HashSet<KeyValuePair<object, string>>();
+
         static Views() { EngineLoop.Resetting += assets.Clear; }
 
         public static GameObject Spawn(string resourcePath, Transform parent = null)
@@ -78,12 +81,20 @@ namespace UnityEngine
                 foreach (KeyValuePair<Component, JObject> entry in context.components)
                 {
                     if (entry.Value == null) continue;
-                    foreach (JProperty p in entry.Value.Properties()) SetMember(entry.Key, p.Name, p.Value, context);
+                    foreach (JProperty p in entry.Value.Properties())
+                    {
+                        if (p.Value.Type == JTokenType.Null) setNull.Add(new KeyValuePair<object, string>(entry.Key, p.Name));
+                        SetMember(entry.Key, p.Name, p.Value, context);
+                    }
                 }
                 foreach (MonoBehaviour b in context.root.GetComponentsInChildren<MonoBehaviour>(true).ToList()) Fill(b, 0);
                 return context.root;
             }
-            finally { EngineLoop.buildingAsset = wasBuilding; }
+            finally
+            {
+                EngineLoop.buildingAsset = wasBuilding;
+                if (!wasBuilding) setNull.Clear();
+            }
         }
 
         static GameObject Node(JObject node, Transform parent, Context context)
@@ -114,6 +125,11 @@ namespace UnityEngine
         {
             try
             {
+                if (value is JArray calls && Member(target, name) is Events.UnityEvent onEvent)
+                {
+                    foreach (string call in calls.Values<string>()) Persistent(onEvent, call, context);
+                    return;
+                }
                 for (Type t = target.GetType(); t != null; t = t.BaseType)
                 {
                     FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
@@ -129,6 +145,27 @@ namespace UnityEngine
             {
                 Debug.LogError(context.label + ": cannot set " + target.GetType().Name + "." + name + ": " + (e.InnerException ?? e).Message);
             }
+        }
+
+        static object Member(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+                if (f != null) return f.GetValue(target);
+                PropertyInfo p = t.GetProperty(name, Members | BindingFlags.DeclaredOnly);
+                if (p != null && p.GetIndexParameters().Length == 0) return p.GetValue(target);
+            }
+            return null;
+        }
+
+        // A persistent call is written "path#Component.Method": the method of that component on the
+        // object at that path of the view ("" for the root).
+        static void Persistent(Events.UnityEvent onEvent, string call, Context context)
+        {
+            int hash = call.IndexOf('#'), dot = call.LastIndexOf('.');
+            var target = (Component)Reference(call.Substring(0, hash), ComponentType(call.Substring(hash + 1, dot - hash - 1)), context);
+            if (target != null) onEvent.persistent.Add(new KeyValuePair<Component, string>(target, call.Substring(dot + 1)));
         }
 
         static object Convert(JToken token, Type type, Context context)
@@ -169,6 +206,7 @@ namespace UnityEngine
             foreach (FieldInfo f in UnityContract.Fields(target.GetType()))
             {
                 if (f.DeclaringType.Assembly == engine || !UnityContract.IsSerializedField(f)) continue;
+                if (setNull.Contains(new KeyValuePair<object, string>(target, f.Name))) continue;
                 Type type = f.FieldType;
                 object value = f.GetValue(target);
                 Type element = UnityContract.ElementType(type);

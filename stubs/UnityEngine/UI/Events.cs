@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Events (no Unity on .NET): UnityEvent really calls its listeners, in the
 // order they were added; a listener added or removed during Invoke takes effect from the next Invoke.
+// A UnityEvent also keeps the persistent calls a view gives it (a method of a component, by name),
+// which RemoveAllListeners leaves and Instantiate copies, as Unity does.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -18,8 +20,16 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { listeners.Clear(); }
 
+        internal readonly List<KeyValuePair<Component, string>> persistent = new List<KeyValuePair<Component, string>>();
+
         public void Invoke()
         {
+            foreach (KeyValuePair<Component, string> call in persistent.ToArray())
+            {
+                if (call.Key == null) continue;
+                var m = GameObject.FindMessageMethod(call.Key.GetType(), call.Value, null);
+                if (m != null) m.Invoke(call.Key, null);
+            }
             foreach (UnityAction call in listeners.ToArray()) call();
         }
     }
