@@ -186,7 +186,10 @@ public class DailyController : MonoSingleton<DailyController>
                     PlatformUtils.ReportRealTimeEvent("cro_ldb", string.Format("{0}-{1}-{2}-{3}", chapterId, levelId, chapterInfo.NumLevels, chapterInfo.Levels.Count), string.Empty);
                 }
                 var levelInfo = chapterInfo.GetLevelInfo(tempLevelId);
+                // PrepareLevel sets the JSON id again; the offset id from loading is kept.
+                var offsetId = levelInfo.id;
                 levelInfo.PrepareLevel();
+                levelInfo.id = offsetId;
 
                 return levelInfo;
             }

@@ -351,7 +351,7 @@ public class DailyRewardDialog : Dialog
             }
         }
         // After a win the first block is skipped, so the countdown is ticked here instead.
-        if (shouldShowCountDown && remainingTime > 0)
+        if (isWin && remainingTime > 0)
         {
             remainingTime -= Time.deltaTime;
         }

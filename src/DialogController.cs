@@ -55,15 +55,12 @@ public class DialogController : MonoSingleton<DialogController>
 
         // Only dialogs that are actually shown get close handling; SHOW_PREVIOUS comes through
         // here too, so an uncovered dialog gets its handlers and stack entry added again.
-        if (option != DialogShow.DONT_SHOW_IF_OTHERS_SHOWING)
-        {
-            dialog.OnDialogOpened += OnOneDialogOpened;
-            dialog.OnDialogClosed += OnOneDialogClosed;
+        dialog.OnDialogOpened += OnOneDialogOpened;
+        dialog.OnDialogClosed += OnOneDialogClosed;
 
-            dialogs.Push(dialog);
+        dialogs.Push(dialog);
 
-            Reg.EventDispatcher.DispatchEventWith<Dialog.DialogType>("dialogOpened", dialog.dialogType);
-        }
+        Reg.EventDispatcher.DispatchEventWith<Dialog.DialogType>("dialogOpened", dialog.dialogType);
 
         if (null != need2Hide)
         {

@@ -727,10 +727,10 @@ public abstract class GameController<T, E> : BaseController
     {
         GameObject go = Object.Instantiate(gameObject) as GameObject;
         Transform trans = go.transform;
-        trans.position = bonusBeginPoint.position;
-        // Parenting with worldPositionStays false happens after the position is set. The prior
-        // world position is not kept, so the start point may not hold.
+        // worldPositionStays is false, so the world position is set after parenting to the effect
+        // layer, as in FlyExtraWordBonus.
         trans.SetParent(effectLayer, false);
+        trans.position = bonusBeginPoint.position;
 
         Sequence seq = DOTween.Sequence();
         seq.Append(trans.DOScale(new Vector3(3, 3, 1), 0.3f));

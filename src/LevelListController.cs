@@ -300,10 +300,10 @@ public class LevelListController : BaseController
         // 重新排版章节按钮，要点先弄明白坐标系，y 为负数则往下
         int startChapterindex = 0;
         // Near the bottom, the button window is pinned to the last chapterItems.Count chapters so
-        // it cannot run past the end of the data.
+        // it cannot run past the end of the data; with fewer chapters than buttons it starts at 0.
         if (y + scrollRectTransform.rect.size.y >= chapterButtonNum * CHAPTER_SPACE)
         {
-            startChapterindex = chapterButtonNum - chapterItems.Count;
+            startChapterindex = Mathf.Max(0, chapterButtonNum - chapterItems.Count);
         }
         else if (y <= CHAPTER_SPACE)
         {

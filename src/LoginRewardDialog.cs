@@ -155,9 +155,12 @@ public class LoginRewardDialog : Dialog
             diamonds = initReward;
         }
 
-        // Credits the plain amount even after a rewarded video, which had credited initReward *
-        // multiple already.
-        CurrencyController.ChangeBalanceBy(diamonds, true);
+        // Credits only the plain amount: after a rewarded video OnVideoReward has credited
+        // initReward * multiple already.
+        if (!hasReward)
+        {
+            CurrencyController.ChangeBalanceBy(diamonds, true);
+        }
 
         closeAndCleanUp();
 

@@ -95,9 +95,13 @@ public class MoleOperatingZone : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Only moles still up (appearing or idle) take taps again, so a round already decided stays
+    /// decided.
+    /// </summary>
     public void resumeItems() {
         foreach (var mole in allMoles) {
-            mole.IsInteractable = true;
+            mole.IsInteractable = mole.State == Mole.MoleState.Appear || mole.State == Mole.MoleState.Idle;
             mole.ResumeAnimation();
         }
     }

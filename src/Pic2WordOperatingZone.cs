@@ -38,6 +38,7 @@ public class Pic2WordOperatingZone : MonoBehaviour, IPointerUpHandler, IPointerD
     PicLevelDataLoader.PicLevelConfig levelConfig;
 
     int matchedCount = 0;
+    HashSet<string> matchedWords = new HashSet<string>();
 
     bool roundOver;
 
@@ -67,6 +68,7 @@ public class Pic2WordOperatingZone : MonoBehaviour, IPointerUpHandler, IPointerD
     {
         this.levelConfig = levelConfig;
         matchedCount = 0;
+        matchedWords.Clear();
         roundOver = false;
         startPicFrame = null;
         startWordFrame = null;
@@ -322,7 +324,7 @@ public class Pic2WordOperatingZone : MonoBehaviour, IPointerUpHandler, IPointerD
             Reg.EventDispatcher.DispatchEventWith("roundWillFinish", false);
             roundOver = true;
         }
-        else
+        else if (matchedWords.Add(wordFrame.Word))
         {
             matchedCount++;
             if(levelConfig.items.Length == matchedCount)

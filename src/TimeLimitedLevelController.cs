@@ -625,10 +625,9 @@ public class TimeLimitedLevelController : GameController<TimeLimitedLevelInfo, A
             CPlayerPrefs.SetInt("best_correct_words", numCorrectWords);
         }
 
-        // A lower stored value is kept as better; with the default 0 nothing is ever lower, so
-        // costTime is written only over a positive stored value.
+        // The longest run is kept, like the most words.
         int oldBestCostTime = CPlayerPrefs.GetInt("best_cost_time", 0);
-        if (oldBestCostTime > costTime)
+        if (oldBestCostTime < costTime)
         {
             CPlayerPrefs.SetInt("best_cost_time", (int)costTime);
         }

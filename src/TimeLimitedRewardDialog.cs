@@ -437,8 +437,8 @@ public class TimeLimitedRewardDialog : Dialog
             watchADButton.gameObject.SetActive(true);
             watchAdLoading.gameObject.SetActive(false);
             watchAdDiamodFlag.gameObject.SetActive(true);
-            // Shows rewardNum here while checkAdButton shows rewardNum * 2 for the same button.
-            watchAdDiamodNum.text = rewardNum.ToString();
+            // The doubled total, as checkAdButton shows it.
+            watchAdDiamodNum.text = (rewardNum * 2).ToString();
             watchADButton.interactable = true;
         }
     }

@@ -159,7 +159,7 @@ public class ToothLevelController : BaseController
         plier.anchoredPosition = plierPosition;
         isRoundOver = false;
 
-        if (!CPlayerPrefs.GetBool("done_tooth_guide", false))
+        if (!Guide.IsDone(Guide.GuideType.ToothLevelGuide))
         {
             canMove = false;
             isInteractable = false;
@@ -195,9 +195,8 @@ public class ToothLevelController : BaseController
         {
             return;
         }
-        if (!CPlayerPrefs.GetBool("done_tooth_guide", false))
+        if (!Guide.IsDone(Guide.GuideType.ToothLevelGuide))
         {
-            CPlayerPrefs.SetBool("done_tooth_guide", true);
             GuideController.instance.Done(Guide.GuideType.ToothLevelGuide);
         }
 
@@ -300,6 +299,47 @@ public class ToothLevelController : BaseController
             return;
         }
 
+        // As in the other word modes, the continue offer comes first until a continue has been
+        // taken by video.
+        if (!CPlayerPrefs.GetBool("is_tooth_show_continue", false))
+        {
+            ShowContinueDialog();
+        }
+        else
+        {
+            ShowRestartDialog();
+        }
+    }
+
+    public void ShowContinueDialog()
+    {
+        ModeContinueDialogParam dialogParam = new ModeContinueDialogParam();
+        dialogParam.from = "tooth_mode";
+        dialogParam.score = score;
+        dialogParam.time = totalTime;
+        dialogParam.wordNum = correctCount;
+        dialogParam.callback = delegate
+        {
+            if (dialogParam.isContinue)
+            {
+                // A continue keeps the score and refills the hearts.
+                remainingRounds = totalRounds;
+                UpdateHearts();
+                NextRound();
+            }
+            else
+            {
+                ShowRestartDialog();
+            }
+        };
+        SetBestScore(dialogParam);
+
+        PlatformUtils.ReportEvent("tooth_mode", "continue", string.Format("{0}", correctCount));
+        MonoSingleton<DialogController>.Instance.ShowDialog(Dialog.DialogType.ModeContinueDialog, DialogShow.REPLACE_CURRENT, dialogParam);
+    }
+
+    public void ShowRestartDialog()
+    {
         TimeLimitedRewardDialogParam dialogParam = new TimeLimitedRewardDialogParam();
         dialogParam.from = "tooth_mode";
         dialogParam.score = score;
@@ -309,6 +349,14 @@ public class ToothLevelController : BaseController
         {
             Load();
         };
+        SetBestScore(dialogParam);
+
+        PlatformUtils.ReportEvent("tooth_mode", "finish", string.Format("{0}", correctCount));
+        MonoSingleton<DialogController>.Instance.ShowDialog(Dialog.DialogType.TimeLimitedRewardDialog, DialogShow.REPLACE_CURRENT, dialogParam);
+    }
+
+    private void SetBestScore(TimeLimitedRewardDialogParam dialogParam)
+    {
         // Only a strictly higher score replaces the stored best.
         dialogParam.bestScore = CPlayerPrefs.GetInt("tooth_best_score", 0);
         if (score > dialogParam.bestScore)
@@ -317,9 +365,6 @@ public class ToothLevelController : BaseController
             dialogParam.bestScore = score;
             dialogParam.isNewRecord = true;
         }
-
-        PlatformUtils.ReportEvent("tooth_mode", "finish", string.Format("{0}", correctCount));
-        MonoSingleton<DialogController>.Instance.ShowDialog(Dialog.DialogType.TimeLimitedRewardDialog, DialogShow.REPLACE_CURRENT, dialogParam);
     }
 
     private void OnToothCanMove(AppEvent<bool> evt)

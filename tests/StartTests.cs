@@ -41,3 +41,21 @@ public class StartTests : GameTest
         Assert.False(Application.quitRequested);
     }
 }
+
+public class HomeTests : GameTest
+{
+    [Theory]
+    [InlineData("MoreButton", Dialog.DialogType.MoreGameModesDialog)]
+    [InlineData("SettingsButton", Dialog.DialogType.Setting)]
+    [InlineData("WordCollectButton", Dialog.DialogType.WordCollectionDialog)]
+    [InlineData("ShopButton", Dialog.DialogType.Shop)]
+    [InlineData("VipEntry", Dialog.DialogType.VIPDialog)]
+    public void HomeButtonsOpenWhatTheyName(string button, Dialog.DialogType dialog)
+    {
+        Boot();
+        Tap("Home/" + button);
+        Run(0.5f);
+        Assert.Equal(dialog, CurrentDialog.dialogType);
+        AssertNoErrors();
+    }
+}

@@ -115,7 +115,8 @@ namespace Activities.DailyChallenge
 		}
 
 		/// <summary>
-		/// Keeps pointing at the next hidden answer until the first swipe marks the guide done.
+		/// Keeps pointing at the next hidden answer after each swipe until all are shown; a swipe
+		/// hides it while it lasts.
 		/// </summary>
 		private void ShowSwipeToFormAWord()
 		{

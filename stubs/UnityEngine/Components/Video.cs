@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Video's VideoPlayer (no Unity on .NET): it holds its settings and plays
-// nothing, so Prepare never completes and prepareCompleted is never raised (as for a video that
-// cannot be loaded).
+// nothing; Prepare completes (prepareCompleted a frame later) only when url names a file that exists,
+// else never (as for a video that cannot be loaded).
 namespace UnityEngine.Video
 {
     public class VideoPlayer : Behaviour
@@ -17,7 +17,10 @@ namespace UnityEngine.Video
 
         public bool isLooping { get; set; }
 
-        public void Prepare() { }
+        public void Prepare()
+        {
+            if (System.IO.File.Exists(url)) EngineLoop.Later(() => prepareCompleted?.Invoke(this));
+        }
 
         public void Play() { }
 

@@ -1,8 +1,11 @@
 // Stand-in for UnityEngine.Events (no Unity on .NET): UnityEvent really calls its listeners, in the
 // order they were added; a listener added or removed during Invoke takes effect from the next Invoke.
-// A UnityEvent also keeps the persistent calls a view gives it (a method of a component, by name),
-// which RemoveAllListeners leaves and Instantiate copies, as Unity does.
+// A UnityEvent also keeps the persistent calls a view gives it (a method of a component, by name, with
+// at most one constant argument written "Method(arg)"), which RemoveAllListeners leaves and
+// Instantiate copies, as Unity does.
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -27,8 +30,12 @@ namespace UnityEngine.Events
             foreach (KeyValuePair<Component, string> call in persistent.ToArray())
             {
                 if (call.Key == null) continue;
-                var m = GameObject.FindMessageMethod(call.Key.GetType(), call.Value, null);
-                if (m != null) m.Invoke(call.Key, null);
+                int open = call.Value.IndexOf('(');
+                string name = open < 0 ? call.Value : call.Value.Substring(0, open);
+                MethodInfo m = open < 0 ? GameObject.FindMessageMethod(call.Key.GetType(), name, null)
+                    : call.Key.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 1);
+                if (m == null) continue;
+                m.Invoke(call.Key, open < 0 ? null : new[] { System.Convert.ChangeType(call.Value.Substring(open + 1).TrimEnd(')'), m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) });
             }
             foreach (UnityAction call in listeners.ToArray()) call();
         }

@@ -1,0 +1,362 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// Picture-to-word and snake modes, entered directly; collisions are raised as the physics would.
+public class Pic2WordSnakeTests : GameTest
+{
+    public Pic2WordSnakeTests() { ClearRun(); }
+
+    static void ClearRun() { Reg.isInTryMode = false; Reg.RewardsForSnakeTry = 0; }
+
+    // The scene controller is let go as a scene change would, so its event listeners leave with it;
+    // the try flag and pending reward, kept for the whole app run, go too.
+    public override void Dispose()
+    {
+        ClearRun();
+        base.Dispose();
+    }
+
+    static void Enter(System.Action go)
+    {
+        go();
+        RunUntil(() => !ScenesController.Instance.IsSceneLoading, 5f);
+    }
+
+    // ---- picture to word ----
+
+    static Pic2WordOperatingZone Zone { get { return Object.FindObjectOfType<Pic2WordOperatingZone>(); } }
+    static PicFrame[] Pics { get { return Zone.GetComponentsInChildren<PicFrame>(); } }
+    static WordFrame WordOf(PicFrame pic) { return Zone.GetComponentsInChildren<WordFrame>().First(w => w.Word == pic.Config.word); }
+    static WordFrame WrongWordOf(PicFrame pic) { return Zone.GetComponentsInChildren<WordFrame>().First(w => w.Word != pic.Config.word); }
+    static PointerEventData At(Component c) { return new PointerEventData(null) { pointerCurrentRaycast = new RaycastResult { gameObject = c.gameObject } }; }
+
+    static void Join(Component from, Component to)
+    {
+        Zone.OnPointerDown(At(from));
+        GameHost.Frame();
+        Zone.OnPointerUp(At(to));
+        GameHost.Frame();
+    }
+
+    static string Score { get { return GameObject.Find("Pic2Word/ScoreText").GetComponent<Text>().text; } }
+    static float[] Hearts { get { return Enumerable.Range(0, 3).Select(i => GameObject.Find("Pic2Word/Hearts/Heart" + i).GetComponent<Image>().color.a).ToArray(); } }
+
+    [Fact]
+    public void Pic2WordRoundShowsPicturesAndWords()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoPic2WordScene());
+        Assert.Contains("scene Pic2Word", GameHost.Log);
+        PicFrame[] pics = Pics;
+        Assert.InRange(pics.Length, 2, 3);
+        Assert.All(pics, p => Assert.Equal(p.Config.word, WordOf(p).wordText.text));
+        Assert.All(pics, p => Assert.Equal(p.Config.images[0], p.images[0].sprite.name));
+        Assert.Equal("0", Score);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void Pic2WordRightPairsScoreAndAWrongPairCostsAHeart()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoPic2WordScene());
+        foreach (PicFrame pic in Pics) Join(pic, WordOf(pic));
+        Assert.Equal("10", Score);
+        Run(1.5f);
+        PicFrame first = Pics[0];
+        Join(WrongWordOf(first), first);
+        Assert.Equal(new[] { 1f, 1f, 0.4f }, Hearts);
+        Assert.Equal("10", Score);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void Pic2WordRunEndsWithTheContinueDialogThenTheResultDialog()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoPic2WordScene());
+        foreach (PicFrame pic in Pics) Join(pic, WordOf(pic));
+        Run(1.5f);
+        LoseRounds(3);
+        RunUntil(() => CurrentDialog is ModeContinueDialog, 3f);
+        Tap("ModeContinue");
+        RunUntil(() => CurrentDialog == null, 2f);
+        Assert.Equal(new[] { 1f, 1f, 1f }, Hearts);
+        Assert.Equal("10", Score);
+        LoseRounds(3);
+        RunUntil(() => CurrentDialog is ModeContinueDialog, 3f);
+        int balance = CurrencyController.GetBalance();
+        Tap("ModeNoThanks");
+        Run(0.5f);
+        Assert.IsType<TimeLimitedRewardDialog>(CurrentDialog);
+        Assert.Equal(10, CPlayerPrefs.GetInt("best_score"));
+        Assert.Equal(balance + 1, CurrencyController.GetBalance());
+        Tap("RewardRestart");
+        Run(0.5f);
+        Assert.True(CurrentDialog == null);
+        Assert.Equal("0", Score);
+        Assert.Equal(new[] { 1f, 1f, 1f }, Hearts);
+        AssertNoErrors();
+    }
+
+    static void LoseRounds(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            PicFrame pic = Pics[0];
+            Join(pic, WrongWordOf(pic));
+            Run(1.5f);
+        }
+    }
+
+    [Fact]
+    public void PairMatchingRules()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoPic2WordScene());
+        while (Pics.Length < 3)
+        {
+            foreach (PicFrame pic in Pics) Join(pic, WordOf(pic));
+            Run(1.5f);
+        }
+        string score = Score;
+        PicFrame[] pics = Pics;
+        // The same right pair twice counts once: two pairs of three leave the round open.
+        Join(pics[0], WordOf(pics[0]));
+        Join(WordOf(pics[0]), pics[0]);
+        Join(pics[1], WordOf(pics[1]));
+        Run(1.5f);
+        Assert.Equal(score, Score);
+        Assert.Same(pics[2], Pics[2]);
+        // A drop on the same kind draws nothing; a word dragged to its picture matches too.
+        Join(pics[2], pics[1]);
+        Assert.Equal(score, Score);
+        Join(WordOf(pics[2]), pics[2]);
+        Assert.Equal((int.Parse(score) + 10).ToString(), Score);
+        // From the second round on, a round not finished in time is lost.
+        Run(8.5f);
+        Assert.Contains(0.4f, Hearts);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void Pic2WordTryRunEndsWithTheFinishDialog()
+    {
+        Boot();
+        Reg.isInTryMode = true;
+        Enter(() => SceneHelper.GotoPic2WordScene());
+        Assert.True(GameObject.Find("Pic2Word/ChallengeTargetMask") != null);
+        LoseRounds(3);
+        RunUntil(() => CurrentDialog is SnakeFinishDialog, 3f);
+        Assert.Equal("Give Up", DialogText("GiveUpButton/Text"));
+        AssertNoErrors();
+    }
+
+    // ---- snake ----
+
+    static string DialogText(string path) { return CurrentDialog.transform.Find(path).GetComponent<Text>().text; }
+
+    static SnakeHead Snake { get { return Object.FindObjectOfType<SnakeHead>(); } }
+
+    static void Touch(Component c, string message = "OnTriggerEnter2D")
+    {
+        c.SendMessage(message, Snake.GetComponent<Collider2D>());
+        GameHost.Frame();
+    }
+
+    static T Spawned<T>(System.Func<T, bool> match) where T : Component
+    {
+        T found = null;
+        RunUntil(() => (found = Object.FindObjectsOfType<T>().FirstOrDefault(match)) != null, 3f);
+        return found;
+    }
+
+    static NewSnakeBlock Block(string word) { return Spawned<NewSnakeBlock>(b => b.cellInfo != null && b.cellInfo.Word == word && b.isAlive()); }
+
+    static string SnakeText(string name) { return GameObject.Find("Snake/" + name).GetComponent<Text>().text; }
+
+    [Fact]
+    public void SnakeEatsFoodAndGrows()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoSnakeScene());
+        Assert.Equal("Level: 1", SnakeText("LevelText"));
+        Assert.Equal(4, Snake.Length);
+        Touch(Spawned<Food>(f => true));
+        Assert.Equal(5, Snake.Length);
+        Assert.Equal("5", SnakeText("Zone/Snake/Length"));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakeHitsABlockAndTakesAnAnswer()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoSnakeScene());
+        NewSnakeBlock blank = Block(""), answer = Block("CAT");
+        Touch(blank);
+        float y = blank.myRectTransform.anchoredPosition.y;
+        Run(0.1f);
+        Assert.Equal(y, blank.myRectTransform.anchoredPosition.y);
+        Run(0.3f);
+        Assert.Equal(1, Snake.Length);
+        Assert.True(blank.myRectTransform.anchoredPosition.y < y);
+        Touch(answer);
+        Assert.Equal("Words: 1", SnakeText("ScoreText"));
+        Assert.False(answer.isAlive());
+        Assert.Equal(1, Snake.Length);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakeFinishesALevelAndGoesOnToTheNext()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoSnakeScene());
+        Touch(Block("SUN"));
+        RunUntil(() => CurrentDialog is SnakeFinishDialog, 5f);
+        Assert.Equal("+ 5", DialogText("GotDiamond/Text"));
+        Tap("GiveUpButton");
+        RunUntil(() => SceneHelper.HOME == UnityEngine.SceneManagement.SceneManager.GetActiveScene().name && !ScenesController.Instance.IsSceneLoading, 3f);
+        Assert.Equal(5, Reg.RewardsForSnakeTry);
+        Enter(() => SceneHelper.GotoSnakeScene());
+        Assert.Equal("Level: 2", SnakeText("LevelText"));
+        Assert.Equal(5, Snake.Length);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakePauseDialogStopsAndResumesTheRunOrGoesHome()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoSnakeScene());
+        NewSnakeBlock block = Block("");
+        Tap("Snake/PauseButton");
+        Assert.IsType<SnakePauseDialog>(CurrentDialog);
+        float y = block.myRectTransform.anchoredPosition.y;
+        Run(0.5f);
+        Assert.Equal(y, block.myRectTransform.anchoredPosition.y);
+        Tap("ResumeButton");
+        Run(0.1f);
+        Assert.True(block.myRectTransform.anchoredPosition.y < y);
+        Back();
+        Assert.IsType<SnakePauseDialog>(CurrentDialog);
+        Tap("HomeButton");
+        RunUntil(() => ScenesController.Instance.GetSceneController() is HomeController && !ScenesController.Instance.IsSceneLoading, 3f);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakeFinishDialogVideoRestartsALostLevel()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoSnakeScene());
+        NewSnakeBlock dog = Block("DOG");
+        Touch(Block(""));
+        Run(0.3f);
+        Touch(dog);
+        RunUntil(() => CurrentDialog is SnakeFinishDialog, 2f);
+        Assert.Equal("Give Up", DialogText("GiveUpButton/Text"));
+        Assert.Equal(0, SnakeLevelController.Instance.GetCurrentNormalLevel());
+        Tap("WatchADButton");
+        RunUntil(() => CurrentDialog == null, 2f);
+        Assert.Equal("Level: 1", SnakeText("LevelText"));
+        Assert.Equal(4, Snake.Length);
+        Assert.Equal("Words: 0", SnakeText("ScoreText"));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakeGuideDialogFromTheMainGamesTryOpensTheMode()
+    {
+        CPlayerPrefs.SetString("level_progress_record", "26,26");
+        PlayerPrefs.Save();
+        Boot();
+        Reg.curTriedModeNum = 1;
+        LevelController.Instance.IsNewLevelUnlocked = true;
+        SceneHelper.GotoMainScene();
+        RunUntil(() => CurrentDialog is SnakeGuideDialog, 5f);
+        Assert.Equal(26, CPlayerPrefs.GetInt("TRIED_MODE_LEVEL"));
+        Tap("GoButton");
+        RunUntil(() => NewSnakeController.Instance != null && !ScenesController.Instance.IsSceneLoading, 3f);
+        Assert.True(Reg.isInTryMode);
+        Assert.True(GameObject.Find("Snake/ChallengeTargetMask") != null);
+        RunUntil(() => CurrentDialog is SnakeFinishDialog, 10f);
+        Assert.Equal("Next challenge at level 46", DialogText("SubTitleBg/Text"));
+        Tap("GiveUpButton");
+        RunUntil(() => ScenesController.Instance.GetSceneController() is MainController && !ScenesController.Instance.IsSceneLoading, 3f);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakeSteersByDragWithinTheBoardAndItsBodyFollows()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoSnakeScene());
+        Input.mousePosition = new Vector3(500, 300);
+        Input.SetMouseButton(0, true);
+        GameHost.Frame();
+        Input.mousePosition = new Vector3(700, 300);
+        Run(0.3f);
+        Assert.Equal(200f, Snake.myRectTransform.anchoredPosition.x, 2);
+        Input.mousePosition = new Vector3(2000, 300);
+        Run(0.3f);
+        Assert.Equal(510f, Snake.myRectTransform.anchoredPosition.x, 2);
+        Input.SetMouseButton(0, false);
+        Run(0.5f);
+        Vector2[] bodies = Object.FindObjectsOfType<MonoPoolObject>().Where(b => b.GetType() == typeof(MonoPoolObject)).Select(b => b.myRectTransform.anchoredPosition).ToArray();
+        Assert.Equal(3, bodies.Length);
+        Assert.Contains(Snake.myRectTransform.anchoredPosition - new Vector2(0, 36), bodies);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakeCollisionRules()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoSnakeScene());
+        NewSnakeBlock dog = Block("DOG");
+        Touch(Spawned<Food>(f => true));
+        Assert.Equal(5, Snake.Length);
+        // A word block takes one unit a letter, again only after 0.2 s while the snake stays in it.
+        Touch(dog);
+        Run(0.1f);
+        Assert.Equal(4, Snake.Length);
+        Assert.Equal("DO", dog.GetComponentInChildren<Text>().text);
+        Touch(dog, "OnTriggerStay2D");
+        Run(0.1f);
+        Assert.Equal(4, Snake.Length);
+        Run(0.1f);
+        Touch(dog, "OnTriggerStay2D");
+        Run(0.1f);
+        Assert.Equal(3, Snake.Length);
+        // Anything but the snake is ignored, and so is a block already used up.
+        dog.SendMessage("OnTriggerEnter2D", dog.GetComponent<Collider2D>());
+        Touch(dog);
+        Run(0.2f);
+        Assert.Equal(2, Snake.Length);
+        Touch(dog);
+        Run(0.2f);
+        Assert.Equal(2, Snake.Length);
+        Assert.False(dog.isAlive());
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakeLevelProgressionRules()
+    {
+        Boot();
+        var levels = SnakeLevelController.Instance;
+        Assert.True(levels.TryGotoNextNormalLevel());
+        Assert.Equal(1, levels.GetCurrentNormalLevel());
+        // After the last level file the level stays.
+        Assert.False(levels.TryGotoNextNormalLevel());
+        Assert.Equal(1, levels.GetCurrentNormalLevel());
+        CPlayerPrefs.SetInt("snake_normal_level", -3);
+        Assert.Equal(0, levels.GetCurrentNormalLevel());
+        AssertNoErrors();
+    }
+}
