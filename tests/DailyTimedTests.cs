@@ -210,12 +210,12 @@ public class DailyTimedTests : GameTest
 
     static float Clock { get { return Timed.timeProgress.scrollerBar.size * 10f; } }
 
-    // A listed word the dealt letters spell: one using every letter, or a shorter one.
+    // A listed word the dealt letters spell: one using every letter, or a shorter one (null if none).
     static string WordOf(bool perfect)
     {
         string letters = Letters;
         return OthersLevelController.Instance.FilterAnswers(null).Keys.Concat(OthersLevelController.Instance.FilterOthersAnswers(null).Keys)
-            .First(w => (w.Length == letters.Length) == perfect && w.Length >= 3 && w.Length <= letters.Length
+            .FirstOrDefault(w => (w.Length == letters.Length) == perfect && w.Length >= 3 && w.Length <= letters.Length
                 && w.GroupBy(c => c).All(g => letters.Count(c => c == g.Key) >= g.Count()));
     }
 
@@ -265,6 +265,8 @@ public class DailyTimedTests : GameTest
         Run(1.5f);
         Assert.Equal(24, Score);
         Run(6f);
+        // A few letter sets (LOAN) spell no shorter word; passing deals others.
+        while (WordOf(false) == null) Tap("TimeLimited/PassButton");
         float before = Clock;
         string word = WordOf(false);
         Swipe(TimeLimitedPan.instance, word);
@@ -287,17 +289,20 @@ public class DailyTimedTests : GameTest
     public void PassCostsTwentyCoinsAndDealsNewLettersElseOpensTheShop()
     {
         EnterTimed();
+        Swipe(TimeLimitedPan.instance, "PLAY");
+        Run(1.5f);
+        string letters = string.Concat(Letters.OrderBy(c => c));
         CurrencyController.ChangeBalanceBy(20 - CurrencyController.GetBalance());
         Tap("TimeLimited/PassButton");
         Run(1f);
         Assert.Equal(0, CurrencyController.GetBalance());
-        Assert.NotEqual("ALPY", string.Concat(Letters.OrderBy(c => c)));
-        string letters = Letters;
+        Assert.NotEqual(letters, string.Concat(Letters.OrderBy(c => c)));
+        letters = Letters;
         Tap("TimeLimited/PassButton");
         Run(1f);
         Assert.IsType<ShopDialog>(CurrentDialog);
         Assert.Equal(letters, Letters);
-        Assert.Equal(0, Score);
+        Assert.Equal(72, Score);
         AssertNoErrors();
     }
 
