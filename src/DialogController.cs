@@ -53,7 +53,7 @@ public class DialogController : MonoSingleton<DialogController>
 
         current = dialog;
 
-        // Only dialogs that are actually shown get close handling; SHOW_PREVIOUS comes through
+        // Every dialog that gets here is shown and gets close handling; SHOW_PREVIOUS comes through
         // here too, so an uncovered dialog gets its handlers and stack entry added again.
         dialog.OnDialogOpened += OnOneDialogOpened;
         dialog.OnDialogClosed += OnOneDialogClosed;

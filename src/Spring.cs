@@ -51,16 +51,6 @@ public class Spring
         return (float)currentValue;
     }
 
-    public float GetEndValue()
-    {
-        return (float)endValue;
-    }
-
-    public float GetVelocity()
-    {
-        return (float)velocity;
-    }
-
     /// <summary>
     /// Jumps to currentValue (at rest there when setAtRest) and then springs toward endValue.
     /// </summary>

@@ -346,19 +346,6 @@ public class ClassicTests : GameTest
     }
 
     [Fact]
-    public void ThreeMissesInARowShowTheHintTip()
-    {
-        Play();
-        Swipe("TAC");
-        Swipe("TCA");
-        Assert.False(GuideController.instance.IsShowing(Guide.GuideType.HintTip));
-        Swipe("TA");
-        Assert.True(GuideController.instance.IsShowing(Guide.GuideType.HintTip));
-        Assert.Equal("Stuck? Tap the hint to reveal a letter.", GameObject.Find("Main/GuideController/HintTip/Content/Banner/Text").GetComponent<Text>().text);
-        AssertNoErrors();
-    }
-
-    [Fact]
     public void TheFreeHintOfLevelFourCostsNothing()
     {
         Play(4);

@@ -293,7 +293,11 @@ public class FindWordTests : ModeTest
     public void ChoiceRoundEndsOnTheSecondRightWordOrTheFirstWrongOne()
     {
         Enter(PlayMode.Find, SceneHelper.FIND_MODE);
-        while (Field<FindLevelData.FindWordsLevel>(FindWordController.Instance, "levelInfo").type == 1) Pick(true);
+        for (int picks = 0; Field<FindLevelData.FindWordsLevel>(FindWordController.Instance, "levelInfo").type == 1; picks++)
+        {
+            Assert.True(picks < 20, "no choice round");
+            Pick(true);
+        }
         var level = Field<FindLevelData.FindWordsLevel>(FindWordController.Instance, "levelInfo");
         var words = Enumerable.Range(0, 4).Select(i => Text("FindWord/Choices/Choice" + i + "/Text").ToLower()).ToList();
         Assert.Equal(2, words.Count(level.answers.right.Contains));

@@ -117,8 +117,9 @@ public class Pic2WordSnakeTests : GameTest
     {
         Boot();
         Enter(() => SceneHelper.GotoPic2WordScene());
-        while (Pics.Length < 3)
+        for (int rounds = 0; Pics.Length < 3; rounds++)
         {
+            Assert.True(rounds < 20, "no round of three");
             foreach (PicFrame pic in Pics) Join(pic, WordOf(pic));
             Run(1.5f);
         }

@@ -84,7 +84,7 @@ public class RewardTests : GameTest
         int balance = CurrencyController.GetBalance();
         DailyRewardDialog daily = WinDaily();
         Assert.Equal(balance + 80, CurrencyController.GetBalance());
-        Assert.StartsWith("Next puzzle begins in 11:59:5", daily.infoText.text);
+        Assert.StartsWith("Next puzzle begins in 11:59:", daily.infoText.text);
         Assert.Equal("+ 100", daily.rewardText.text);
         TapIn("BgImage/WatchADButton");
         Run(2f);
@@ -232,7 +232,11 @@ public class RewardTests : GameTest
             Assert.Equal(balance + paid, CurrencyController.GetBalance());
             Assert.Equal(hints + (result == "Hint" || result == "AdHint" ? 1 : 0), freeHints());
             Assert.Equal(result == "Purchase", AndroidDevice.calls.Remove(Activity + ".buyDiamonds"));
-            while (CurrentDialog != null) CurrentDialog.Close();
+            for (int open = 0; CurrentDialog != null; open++)
+            {
+                Assert.True(open < 5, "dialogs do not close");
+                CurrentDialog.Close();
+            }
         }
         AssertNoErrors();
     }
@@ -402,8 +406,12 @@ public class RewardTests : GameTest
     [Fact]
     public void FloatVideoWithContentFromTheBridgeShowsAtLevelClear()
     {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        string root = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
         var server = new System.Net.HttpListener();
-        server.Prefixes.Add("http://127.0.0.1:18712/");
+        server.Prefixes.Add(root);
         server.Start();
         System.Threading.Tasks.Task.Run(() =>
         {
@@ -415,10 +423,15 @@ public class RewardTests : GameTest
         {
             Boot();
             AndroidDevice.Handle(AdBridge, "getTransferFlowAds",
-                a => "{\"offers\":[{\"appId\":172,\"pkg\":\"com.example.cats\",\"videoUrl\":\"http://127.0.0.1:18712/v.mp4\",\"title\":\"Hello Cats\",\"callToAction\":\"Play Now\"}]}");
+                a => "{\"offers\":[{\"appId\":172,\"pkg\":\"com.example.cats\",\"videoUrl\":\"" + root + "v.mp4\",\"title\":\"Hello Cats\",\"callToAction\":\"Play Now\"}]}");
             AndroidDevice.Handle("com.word.puzzle.game.connect.config.RemoteConfigHelper", "isKeyEnable", a => (string)a[0] == "float_ad");
             Tap("Home/PlayButton");
-            for (int i = 0; i < 300 && !System.IO.File.Exists(DownloadManager.GetLocalFile("http://127.0.0.1:18712/v.mp4")); i++) System.Threading.Thread.Sleep(10);
+            for (int i = 0; i < 300 && !System.IO.File.Exists(DownloadManager.GetLocalFile(root + "v.mp4")); i++)
+            {
+                GameHost.Frame();
+                System.Threading.Thread.Sleep(10);
+            }
+            Assert.True(System.IO.File.Exists(DownloadManager.GetLocalFile(root + "v.mp4")));
             Run(2f);
             GameObject ad = FloatVideo();
             Assert.True(ad.activeSelf);

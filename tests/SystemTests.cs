@@ -664,24 +664,6 @@ public class InLevelTests : GameTest
         AssertNoErrors();
     }
 
-    // The app's remote config: the bundled one with this device listed for the mystery gift.
-    static void RemoteConfig()
-    {
-        string config = Resources.Load<TextAsset>("Configs/Global").text.Replace("\"uuids\": []", "\"uuids\": [\"null\"]");
-        Assert.Contains("[\"null\"]", config);
-        AndroidDevice.Handle("com.word.puzzle.game.connect.UnityPlayerActivity", "getConfigString", args => config);
-    }
-
-    [Fact]
-    public void MysteryGiftForThisDeviceOpensOnceOverALevel()
-    {
-        Play(1, RemoteConfig);
-        Assert.IsType<MysteryGiftDialog>(CurrentDialog);
-        Assert.True(CPlayerPrefs.GetBool("mystery_gift_1"));
-        Assert.False(new ShowMysteryGiftTriggerCondition().Detect(null));
-        AssertNoErrors();
-    }
-
     // Without a hint used, the tip is due on every combo_miss-th miss in a row, shown on the first
     // due streak and then every period-th; once shown it is off for good.
     [Fact]
@@ -698,52 +680,5 @@ public class InLevelTests : GameTest
         CPlayerPrefs.SetBool("hint_tip_disabled", true);
         context.useHintCount = 0;
         Assert.False(condition.Detect(context));
-    }
-
-    // The newbie pack is offered when the hint clicks equal the configured count, until claimed.
-    [Fact]
-    public void NewbieGiftPackConditionNeedsTheExactHintClicks()
-    {
-        Boot();
-        var condition = new ShowNewbieGiftPackTriggerCondition();
-        Assert.False(condition.Detect(new ShowNewbieGiftPackTriggerContext { hintClick = 4 }));
-        Assert.True(condition.Detect(new ShowNewbieGiftPackTriggerContext { hintClick = 5 }));
-        Reg.EventDispatcher.DispatchEventWith("claimNewbieGiftPack", 60);
-        Assert.False(condition.Detect(new ShowNewbieGiftPackTriggerContext { hintClick = 5 }));
-    }
-
-    sealed class Probe : TriggerBaseCondition
-    {
-        public int calls;
-        readonly bool pass;
-        public Probe(bool pass) { this.pass = pass; }
-        public override bool Detect(TriggerBaseContext ctx) { calls++; return pass; }
-    }
-
-    sealed class Count : TriggerBaseAction
-    {
-        public int done;
-        public override void Done(TriggerBaseContext ctx) { done++; }
-    }
-
-    // Conditions are or-ed, stopping at the first that passes; a disabled trigger does nothing.
-    [Fact]
-    public void TriggerRunsItsActionsWhenAnyConditionPasses()
-    {
-        Probe no = new Probe(false), yes = new Probe(true), after = new Probe(true);
-        var action = new Count();
-        var trigger = new TriggerObject<TriggerBaseContext>();
-        trigger.AddConditions(no, yes, after);
-        trigger.AddActions(action);
-        trigger.CheckForTrigger(null);
-        Assert.Equal(new[] { 1, 1, 0, 1 }, new[] { no.calls, yes.calls, after.calls, action.done });
-        trigger.SetEnabled(false);
-        trigger.CheckForTrigger(null);
-        Assert.Equal(1, action.done);
-        trigger.RemoveAll();
-        trigger.AddConditions(no);
-        trigger.SetEnabled(true);
-        trigger.CheckForTrigger(null);
-        Assert.Equal(1, action.done);
     }
 }

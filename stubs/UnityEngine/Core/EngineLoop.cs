@@ -19,7 +19,6 @@ namespace UnityEngine
             public Coroutine handle;
             public object wait;
             public float resumeAt;
-            public bool realtime;
             public bool endOfFrame;
         }
 
@@ -50,11 +49,6 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
 
         public static void Later(Action action) { nextFrame.Add(action); }
-
-        public static void Run(float seconds, float deltaTime = 1f / 30f)
-        {
-            for (float t = 0f; t < seconds - 1e-6f; t += deltaTime) Step(deltaTime);
-        }
 
         public static void Step(float deltaTime)
         {
@@ -307,7 +301,6 @@ namespace UnityEngine
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
                 case WaitForSeconds _: return Time.time + 1e-6f >= r.resumeAt;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup + 1e-6f >= r.resumeAt;
                 default: return true;
             }
         }
@@ -332,7 +325,6 @@ namespace UnityEngine
                 switch (current)
                 {
                     case WaitForSeconds w: r.resumeAt = Time.time + w.seconds; return;
-                    case WaitForSecondsRealtime w: r.resumeAt = Time.realtimeSinceStartup + w.waitTime; return;
                     case WaitForEndOfFrame _: r.endOfFrame = true; return;
                     case Coroutine c: if (c.done) continue; return;
                     case AsyncOperation op: if (op.isDone) continue; return;
@@ -379,11 +371,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             timers.RemoveAll(t => ReferenceEquals(t.owner, owner) && (method == null || t.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return timers.Any(t => ReferenceEquals(t.owner, owner) && (method == null || t.method == method));
         }
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -25,19 +23,11 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { EngineLoop.StopCoroutine(this, methodName); }
 
-        public void StopAllCoroutines() { EngineLoop.StopAllCoroutines(this); }
-
         public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.Invoke(this, methodName, time, repeatRate); }
 
         public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-
-        public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
 
         public static void print(object message) { Debug.Log(message); }
     }

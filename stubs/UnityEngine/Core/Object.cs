@@ -20,10 +20,6 @@ namespace UnityEngine
             set { objectName = value ?? ""; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && isDestroyed; }
@@ -102,6 +98,4 @@ namespace UnityEngine
             return found.ToArray();
         }
     }
-
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
         public void RemoveAllListeners() { listeners.Clear(); }
 
         internal readonly List<KeyValuePair<Component, string>> persistent = new List<KeyValuePair<Component, string>>();
@@ -46,8 +44,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 
         public void RemoveAllListeners() { listeners.Clear(); }
 
