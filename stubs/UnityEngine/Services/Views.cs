@@ -26,10 +26,9 @@ namespace UnityEngine
             public GameObject root;
             public string label;
             public readonly List<KeyValuePair<Component, JObject>> components = new List<KeyValuePair<Component, JObject>>();
+            // Fields the view sets to null on purpose stay null (a field left out gets a placeholder).
+            public readonly HashSet<KeyValuePair<object, string>> setNull = new HashSet<KeyValuePair<object, string>>();
         }
-
-        // Fields a view sets to null on purpose stay null (a field left out gets a placeholder).
-        static readonly HashSet<KeyValuePair<object, string>> setNull = new HashSet<KeyValuePair<object, string>>();
 
         static Views() { EngineLoop.Resetting += assets.Clear; }
 
@@ -83,18 +82,14 @@ namespace UnityEngine
                     if (entry.Value == null) continue;
                     foreach (JProperty p in entry.Value.Properties())
                     {
-                        if (p.Value.Type == JTokenType.Null) setNull.Add(new KeyValuePair<object, string>(entry.Key, p.Name));
+                        if (p.Value.Type == JTokenType.Null) context.setNull.Add(new KeyValuePair<object, string>(entry.Key, p.Name));
                         SetMember(entry.Key, p.Name, p.Value, context);
                     }
                 }
-                foreach (MonoBehaviour b in context.root.GetComponentsInChildren<MonoBehaviour>(true).ToList()) Fill(b, 0);
+                foreach (MonoBehaviour b in context.root.GetComponentsInChildren<MonoBehaviour>(true).ToList()) Fill(b, 0, context);
                 return context.root;
             }
-            finally
-            {
-                EngineLoop.buildingAsset = wasBuilding;
-                if (!wasBuilding) setNull.Clear();
-            }
+            finally { EngineLoop.buildingAsset = wasBuilding; }
         }
 
         static GameObject Node(JObject node, Transform parent, Context context)
@@ -199,20 +194,20 @@ namespace UnityEngine
             return found;
         }
 
-        static void Fill(object target, int depth)
+        static void Fill(object target, int depth, Context context)
         {
             if (target.GetType().Assembly == engine) return;
             GameObject owner = ((Component)target).gameObject;
             foreach (FieldInfo f in UnityContract.Fields(target.GetType()))
             {
                 if (f.DeclaringType.Assembly == engine || !UnityContract.IsSerializedField(f)) continue;
-                if (setNull.Contains(new KeyValuePair<object, string>(target, f.Name))) continue;
+                if (context.setNull.Contains(new KeyValuePair<object, string>(target, f.Name))) continue;
                 Type type = f.FieldType;
                 object value = f.GetValue(target);
                 Type element = UnityContract.ElementType(type);
                 if (typeof(Object).IsAssignableFrom(type))
                 {
-                    if (ReferenceEquals(value, null)) f.SetValue(target, Placeholder(type, f.Name, owner, depth));
+                    if (ReferenceEquals(value, null)) f.SetValue(target, Placeholder(type, f.Name, owner, depth, context));
                 }
                 else if (element != null)
                 {
@@ -220,7 +215,7 @@ namespace UnityEngine
                     var list = (IList)value;
                     if (typeof(Object).IsAssignableFrom(element))
                         for (int i = 0; i < list.Count; i++)
-                            if (ReferenceEquals(list[i], null)) list[i] = Placeholder(element, f.Name + i, owner, depth);
+                            if (ReferenceEquals(list[i], null)) list[i] = Placeholder(element, f.Name + i, owner, depth, context);
                 }
                 else if (value == null && BlankByDefault(type)) f.SetValue(target, UnityContract.Blank(type));
             }
@@ -233,7 +228,7 @@ namespace UnityEngine
             return type.Assembly == engine || type.IsDefined(typeof(SerializableAttribute), false);
         }
 
-        static Object Placeholder(Type type, string name, GameObject owner, int depth)
+        static Object Placeholder(Type type, string name, GameObject owner, int depth, Context context)
         {
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
             {
@@ -247,7 +242,7 @@ namespace UnityEngine
             if (type == typeof(GameObject)) return go;
             if (type.IsInstanceOfType(go.transform)) return go.transform;
             Component c = go.AddComponent(type);
-            if (depth < 2) Fill(c, depth + 1);
+            if (depth < 2) Fill(c, depth + 1, context);
             return c;
         }
 
