@@ -21,8 +21,6 @@ public static class GameHost
         Directory.CreateDirectory(saveFolder);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.GetFullPath(saveFolder));
         EngineLoop.Reset();
-        // A boot is a new process: the game's shared event listeners from an earlier run are gone.
-        ((System.Collections.IDictionary)typeof(AppEventDispatcher).GetField("listeners", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Reg.EventDispatcher)).Clear();
         Log.Clear();
         scenesSeen = 0;
         dialogSeen = null;

@@ -8,14 +8,11 @@ public class AdRewardDialogParam : IDialogParam
     {
         Diamonds = diamonds;
         Multiplier = multiplier;
-        SpinResult = spinResult;
     }
 
     public int Diamonds { get; private set; }
 
     public int Multiplier { get; private set; }
-
-    public LuckySpinResult SpinResult { get; private set; }
 
     public int AdDiamonds { get { return Diamonds * Multiplier; } }
 }

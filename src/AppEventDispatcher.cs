@@ -90,9 +90,4 @@ public class AppEventDispatcher
     {
         DispatchEvent(new AppEvent<T>(type, data));
     }
-
-    public void DispatchEventWith<T1, T2>(string type, T1 first, T2 second)
-    {
-        DispatchEvent(new AppEvent<T1, T2>(type, first, second));
-    }
 }

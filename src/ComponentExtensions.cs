@@ -4,14 +4,6 @@ using UnityEngine.UI;
 public static class ComponentExtensions
 {
     /// <summary>
-    /// Shows or hides the component's whole GameObject.
-    /// </summary>
-    public static void SetActive(this Component component, bool value)
-    {
-        component.gameObject.SetActive(value);
-    }
-
-    /// <summary>
     /// Changes only the alpha and keeps the tint.
     /// </summary>
     public static void SetAlpha(this Graphic graphic, float alpha)

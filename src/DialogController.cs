@@ -53,14 +53,17 @@ public class DialogController : MonoSingleton<DialogController>
 
         current = dialog;
 
-        // Every dialog that gets here is shown and gets close handling; SHOW_PREVIOUS comes through
-        // here too, so an uncovered dialog gets its handlers and stack entry added again.
-        dialog.OnDialogOpened += OnOneDialogOpened;
-        dialog.OnDialogClosed += OnOneDialogClosed;
+        // Only dialogs shown anew get close handling and a stack entry; SHOW_PREVIOUS comes through
+        // here too for an uncovered dialog, which still has both.
+        if (option != DialogShow.SHOW_PREVIOUS)
+        {
+            dialog.OnDialogOpened += OnOneDialogOpened;
+            dialog.OnDialogClosed += OnOneDialogClosed;
 
-        dialogs.Push(dialog);
+            dialogs.Push(dialog);
 
-        Reg.EventDispatcher.DispatchEventWith<Dialog.DialogType>("dialogOpened", dialog.dialogType);
+            Reg.EventDispatcher.DispatchEventWith<Dialog.DialogType>("dialogOpened", dialog.dialogType);
+        }
 
         if (null != need2Hide)
         {

@@ -75,8 +75,8 @@ public class DownloadManager
         string ext = Path.GetExtension(url);
 
         byte[] b = Encoding.UTF8.GetBytes(url);
-        // Base64 of the URL makes a name unique per URL; "/" may appear in Base64 output.
-        string base64Url = Convert.ToBase64String(b);
+        // Base64 of the URL makes a name unique per URL.
+        string base64Url = Convert.ToBase64String(b).Replace('/', '_');
 
         string localFile = UnityEngine.Application.persistentDataPath + "/" + PREFIX + base64Url + ext;
         return localFile;

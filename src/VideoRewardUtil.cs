@@ -42,6 +42,7 @@ public class VideoRewardUtil : MonoSingleton<VideoRewardUtil>
             Count++;
         }
         Count = Mathf.Clamp(Count, 0, rewards.Length);
+        Reg.EventDispatcher.DispatchEventWith<int>(EventName.ADJUST_COUNTER_ON_WATCHING, Count);
     }
 
     /// <summary>

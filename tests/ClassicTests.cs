@@ -13,11 +13,10 @@ public class ClassicTests : GameTest
     static LevelController Levels { get { return LevelController.Instance; } }
 
     // Boots, optionally moves the progress to a level ordinal, and opens it with Home's play button.
-    void Play(int ordinal = 0, System.Action setup = null)
+    void Play(int ordinal = 0)
     {
         Boot();
         if (ordinal > 0) Levels.SetCurrentLevelOrdinal(ordinal);
-        setup?.Invoke();
         Tap("Home/PlayButton");
         WaitForScene(SceneHelper.MAIN);
     }
@@ -49,12 +48,6 @@ public class ClassicTests : GameTest
     static void Solve() { Answers().ForEach(Swipe); Run(2.5f); }
 
     static bool Shown(string word) { return WordRegion.instance.FindWordAnswer(word).IsShown; }
-
-    static void TapIn(string child)
-    {
-        CurrentDialog.transform.Find(child).GetComponent<Button>().onClick.Invoke();
-        GameHost.Frame();
-    }
 
     static string PanLetters() { return string.Concat(Pan.instance.letterBoxes.Select(b => b.Letter)); }
 
@@ -164,11 +157,27 @@ public class ClassicTests : GameTest
     {
         Play(14);
         Solve();
-        TapIn("ContinueButton");
+        Run(1f);
+        TapIn("NoThanks");
         Run(2f);
         Assert.Equal(15, Levels.GetCurrentLevelOrdinal());
         Assert.True(Levels.GetCurrentLevelInfo().IsCrossLevel);
         Assert.Same(Cell("SPORT", 1), Cell("PORT", 0));
+        Solve();
+        Assert.IsType<SkipLevelDialog>(CurrentDialog);
+        AssertNoErrors();
+    }
+
+    // The shipped config's sale opens on the first launch when play unlocks its level.
+    [Fact]
+    public void UnlockingLevelFiveOpensTheShippedSale()
+    {
+        Play(4);
+        Solve();
+        Run(1f);
+        TapIn("NoThanks");
+        Run(2f);
+        Assert.Equal("Limited Sale", Assert.IsType<LimitedSaleDialog>(CurrentDialog).titleText.text);
         AssertNoErrors();
     }
 
@@ -187,7 +196,7 @@ public class ClassicTests : GameTest
     [Fact]
     public void HangmanPaysOnSuccessAndAgainAtTheChapterClear()
     {
-        Play(5, () => AndroidDevice.Handle("com.word.puzzle.game.connect.util.Utility", "isFuncSwitchOn", a => (string)a[0] == "hang_man"));
+        Play(5);
         Assert.True(WordRegion.instance.hangman.gameObject.activeSelf);
         int balance = CurrencyController.GetBalance();
         Solve();
@@ -310,6 +319,11 @@ public class ClassicTests : GameTest
         Assert.Equal("You have collected 2/350 words", CurrentDialog.transform.Find("Desc").GetComponent<Text>().text);
         var items = Object.FindObjectsOfType<WordCollectionItem>().ToDictionary(x => x.transform.Find("Text").GetComponent<Text>().text);
         Assert.Equal(new[] { "Known", "Unskilled", "Locked" }, new[] { "CAT", "ACT", "3" }.Select(w => items[w].GetComponent<Image>().sprite.name));
+        items["CAT"].GetComponent<Button>().onClick.Invoke();
+        GameHost.Frame();
+        TapIn("MainPanel/CloseButton");
+        Run(0.5f);
+        Assert.IsType<WordCollectionDialog>(CurrentDialog);
         TapIn("GotoButton");
         WaitForScene(SceneHelper.MAIN);
         Assert.Equal(2, Levels.GetCurrentLevelOrdinal());

@@ -41,12 +41,6 @@ public class DailyTimedTests : GameTest
         GameHost.Frame();
     }
 
-    static void TapIn(string child)
-    {
-        CurrentDialog.transform.Find(child).GetComponent<Button>().onClick.Invoke();
-        GameHost.Frame();
-    }
-
     #region Daily challenge
     void EnterDaily(int level = 6)
     {
@@ -106,7 +100,7 @@ public class DailyTimedTests : GameTest
         Run(3f);
         Assert.IsType<DailyClearDialog>(CurrentDialog);
         Assert.False(GuideController.instance.IsShowing(Guide.GuideType.SwipeToFormAWord));
-        CurrentDialog.SendMessage("OnShowCompleted");
+        Assert.True(CurrentDialog.transform.Find("ContinueButton").gameObject.activeSelf);
         TapIn("ContinueButton");
         Run(2f);
         Assert.IsType<DailyRewardDialog>(CurrentDialog);

@@ -9,6 +9,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected readonly string saveFolder;
+    System.Net.HttpListener server;
 
     protected GameTest()
     {
@@ -20,14 +21,48 @@ public abstract class GameTest : IDisposable
 
     public virtual void Dispose()
     {
+        server?.Close();
         EngineLoop.Reset();
         try { Directory.Delete(saveFolder, true); } catch (IOException) { }
+    }
+
+    // Starts a web server on a free port of this machine; it answers each path with its body, a 404
+    // when that is empty, until the test ends. Gives the server's root URL.
+    protected string Serve(Func<string, byte[]> body)
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        string root = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
+        var listener = server = new System.Net.HttpListener();
+        listener.Prefixes.Add(root);
+        listener.Start();
+        System.Threading.Tasks.Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                System.Net.HttpListenerContext context;
+                try { context = await listener.GetContextAsync(); } catch (Exception) { return; }
+                byte[] bytes = body(context.Request.Url.AbsolutePath);
+                context.Response.StatusCode = bytes.Length > 0 ? 200 : 404;
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        });
+        return root;
+    }
+
+    // A boot is a new process: the game's shared event listeners from an earlier run are gone.
+    protected void Launch()
+    {
+        ((System.Collections.IDictionary)typeof(AppEventDispatcher).GetField("listeners", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Reg.EventDispatcher)).Clear();
+        GameHost.Boot(saveFolder);
     }
 
     // Boots from the first scene and runs until Home has loaded.
     protected void Boot()
     {
-        GameHost.Boot(saveFolder);
+        Launch();
         RunUntil(() => SceneManager.GetActiveScene().name == SceneHelper.HOME && !ScenesController.Instance.IsSceneLoading, 10f);
     }
 
@@ -50,6 +85,9 @@ public abstract class GameTest : IDisposable
         go.GetComponent<Button>().onClick.Invoke();
         GameHost.Frame();
     }
+
+    // Taps a button of the dialog on top, by its path inside the dialog.
+    protected static void TapIn(string path) { Tap(CurrentDialog.name + "/" + path); }
 
     protected static void Back()
     {

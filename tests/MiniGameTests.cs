@@ -42,12 +42,6 @@ public class MiniGameTests : GameTest
         GameHost.Frame();
     }
 
-    static void TapIn(string path)
-    {
-        CurrentDialog.transform.Find(path).GetComponent<Button>().onClick.Invoke();
-        GameHost.Frame();
-    }
-
     // The run has ended: "no thanks" on the continue offer leads to the reward, score / 10 coins.
     static void DeclineAndCollect(int coinsWon)
     {

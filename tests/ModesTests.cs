@@ -129,6 +129,22 @@ public class EnterModeTests : ModeTest
         AssertNoErrors();
     }
 
+    // The mini-games' pause button asks whether to leave the game.
+    [Theory]
+    [InlineData(PlayMode.Mole, SceneHelper.MOLE)]
+    [InlineData(PlayMode.NailIt, SceneHelper.NAIL_IT)]
+    [InlineData(PlayMode.Find, SceneHelper.FIND_MODE)]
+    [InlineData(PlayMode.Lenovo, SceneHelper.LENOVO)]
+    [InlineData(PlayMode.Emoji, SceneHelper.PIC2WORD)]
+    public void PauseAsksWhetherToQuitTheGame(PlayMode mode, string scene)
+    {
+        Enter(mode, scene);
+        Run(1f);
+        Tap(scene + "/PauseButton");
+        Assert.IsType<QuitGameDialog>(CurrentDialog);
+        AssertNoErrors();
+    }
+
     [Fact]
     public void LockedEntriesShowTheirLockTextAndTheTimeEntryATip()
     {
@@ -160,7 +176,7 @@ public class EnterModeTests : ModeTest
         GameObject.Find("GameMaster(Clone)").SendMessage("OnHomeConfigRefreshCallback",
             "{\"content\": [{\"type\": \"lenovo\", \"unlock_level\": 1}, {\"type\": \"find\", \"unlock_level\": 1}, {\"type\": \"daily\"}]}");
         Assert.True(File.Exists(Path.Combine(saveFolder, "pmr.dat")));
-        GameHost.Boot(saveFolder);
+        Launch();
         WaitForScene(SceneHelper.HOME);
         Tap("Home/MoreButton");
         Run(0.5f);
@@ -170,7 +186,7 @@ public class EnterModeTests : ModeTest
     [Fact]
     public void NotificationStartsTheModeInTryMode()
     {
-        GameHost.Boot(saveFolder);
+        Launch();
         const string notes = "com.word.puzzle.game.connect.notification.UserNotificationManager";
         AndroidDevice.Handle(notes, "isFromNotification", a => true);
         AndroidDevice.Handle(notes, "shouldStartNewMode", a => 6);

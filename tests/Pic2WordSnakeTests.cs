@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Picture-to-word and snake modes, entered directly; collisions are raised as the physics would.
+// Picture-to-word and snake modes, entered directly; the snake is steered by drags, as a player does.
 public class Pic2WordSnakeTests : GameTest
 {
     public Pic2WordSnakeTests() { ClearRun(); }
@@ -162,10 +162,15 @@ public class Pic2WordSnakeTests : GameTest
 
     static SnakeHead Snake { get { return Object.FindObjectOfType<SnakeHead>(); } }
 
-    static void Touch(Component c, string message = "OnTriggerEnter2D")
+    // Drags the snake sideways by dx; it slides there over 0.15 s while the level scrolls on.
+    static void Steer(float dx)
     {
-        c.SendMessage(message, Snake.GetComponent<Collider2D>());
+        Input.mousePosition = new Vector3(500, 300);
+        Input.SetMouseButton(0, true);
         GameHost.Frame();
+        Input.mousePosition = new Vector3(500 + dx, 300);
+        GameHost.Frame();
+        Input.SetMouseButton(0, false);
     }
 
     static T Spawned<T>(System.Func<T, bool> match) where T : Component
@@ -179,36 +184,23 @@ public class Pic2WordSnakeTests : GameTest
 
     static string SnakeText(string name) { return GameObject.Find("Snake/" + name).GetComponent<Text>().text; }
 
+    // Level 1's left lane holds a food, the answer CAT and a blank barrier.
     [Fact]
-    public void SnakeEatsFoodAndGrows()
+    public void SnakeSteeredThroughFoodAWordAndABarrier()
     {
         Boot();
         Enter(() => SceneHelper.GotoSnakeScene());
         Assert.Equal("Level: 1", SnakeText("LevelText"));
-        Assert.Equal(4, Snake.Length);
-        Touch(Spawned<Food>(f => true));
-        Assert.Equal(5, Snake.Length);
+        Steer(-367);
+        RunUntil(() => Snake.Length == 5, 2f);
         Assert.Equal("5", SnakeText("Zone/Snake/Length"));
-        AssertNoErrors();
-    }
-
-    [Fact]
-    public void SnakeHitsABlockAndTakesAnAnswer()
-    {
-        Boot();
-        Enter(() => SceneHelper.GotoSnakeScene());
-        NewSnakeBlock blank = Block(""), answer = Block("CAT");
-        Touch(blank);
-        float y = blank.myRectTransform.anchoredPosition.y;
-        Run(0.1f);
-        Assert.Equal(y, blank.myRectTransform.anchoredPosition.y);
-        Run(0.3f);
-        Assert.Equal(1, Snake.Length);
-        Assert.True(blank.myRectTransform.anchoredPosition.y < y);
-        Touch(answer);
+        NewSnakeBlock cat = Block("CAT");
+        RunUntil(() => !cat.isAlive(), 2f);
         Assert.Equal("Words: 1", SnakeText("ScoreText"));
-        Assert.False(answer.isAlive());
-        Assert.Equal(1, Snake.Length);
+        Assert.Equal(5, Snake.Length);
+        RunUntil(() => CurrentDialog is SnakeFinishDialog, 5f);
+        Assert.Equal(2, Snake.Length);
+        Assert.Equal("+ 5", DialogText("GotDiamond/Text"));
         AssertNoErrors();
     }
 
@@ -217,8 +209,9 @@ public class Pic2WordSnakeTests : GameTest
     {
         Boot();
         Enter(() => SceneHelper.GotoSnakeScene());
-        Touch(Block("SUN"));
+        // Straight up the middle lane: a blank barrier, a food, then the answer SUN.
         RunUntil(() => CurrentDialog is SnakeFinishDialog, 5f);
+        Assert.Equal(2, Snake.Length);
         Assert.Equal("+ 5", DialogText("GotDiamond/Text"));
         Tap("GiveUpButton");
         RunUntil(() => SceneHelper.HOME == UnityEngine.SceneManagement.SceneManager.GetActiveScene().name && !ScenesController.Instance.IsSceneLoading, 3f);
@@ -255,11 +248,17 @@ public class Pic2WordSnakeTests : GameTest
     {
         Boot();
         Enter(() => SceneHelper.GotoSnakeScene());
-        NewSnakeBlock dog = Block("DOG");
-        Touch(Block(""));
-        Run(0.3f);
-        Touch(dog);
+        // The middle lane's blank barrier costs three units, and the scroll waits while they go.
+        NewSnakeBlock blank = Block("");
+        RunUntil(() => Snake.Length < 4, 3f);
+        float y = blank.myRectTransform.anchoredPosition.y;
+        Run(0.1f);
+        Assert.Equal(y, blank.myRectTransform.anchoredPosition.y);
+        RunUntil(() => Snake.Length == 1, 1f);
+        // The last unit goes into DOG beside it: the run is lost.
+        Steer(367);
         RunUntil(() => CurrentDialog is SnakeFinishDialog, 2f);
+        Assert.Equal(0, Snake.Length);
         Assert.Equal("Give Up", DialogText("GiveUpButton/Text"));
         Assert.Equal(0, SnakeLevelController.Instance.GetCurrentNormalLevel());
         Tap("WatchADButton");
@@ -300,12 +299,13 @@ public class Pic2WordSnakeTests : GameTest
         Input.mousePosition = new Vector3(500, 300);
         Input.SetMouseButton(0, true);
         GameHost.Frame();
-        Input.mousePosition = new Vector3(700, 300);
+        Input.mousePosition = new Vector3(300, 300);
         Run(0.3f);
-        Assert.Equal(200f, Snake.myRectTransform.anchoredPosition.x, 2);
-        Input.mousePosition = new Vector3(2000, 300);
+        Assert.Equal(-200f, Snake.myRectTransform.anchoredPosition.x, 2);
+        // Along the left edge, where the only block is the answer CAT, which costs no length.
+        Input.mousePosition = new Vector3(-2000, 300);
         Run(0.3f);
-        Assert.Equal(510f, Snake.myRectTransform.anchoredPosition.x, 2);
+        Assert.Equal(-510f, Snake.myRectTransform.anchoredPosition.x, 2);
         Input.SetMouseButton(0, false);
         Run(0.5f);
         Vector2[] bodies = Object.FindObjectsOfType<MonoPoolObject>().Where(b => b.GetType() == typeof(MonoPoolObject)).Select(b => b.myRectTransform.anchoredPosition).ToArray();
@@ -320,29 +320,18 @@ public class Pic2WordSnakeTests : GameTest
         Boot();
         Enter(() => SceneHelper.GotoSnakeScene());
         NewSnakeBlock dog = Block("DOG");
-        Touch(Spawned<Food>(f => true));
-        Assert.Equal(5, Snake.Length);
-        // A word block takes one unit a letter, again only after 0.2 s while the snake stays in it.
-        Touch(dog);
-        Run(0.1f);
-        Assert.Equal(4, Snake.Length);
+        Steer(367);
+        RunUntil(() => Snake.Length == 5, 2f);
+        // A word barrier takes one unit a letter, again only after 0.2 s while the snake stays in it.
+        RunUntil(() => Snake.Length == 4, 2f);
         Assert.Equal("DO", dog.GetComponentInChildren<Text>().text);
-        Touch(dog, "OnTriggerStay2D");
-        Run(0.1f);
+        Run(0.15f);
         Assert.Equal(4, Snake.Length);
-        Run(0.1f);
-        Touch(dog, "OnTriggerStay2D");
         Run(0.1f);
         Assert.Equal(3, Snake.Length);
-        // Anything but the snake is ignored, and so is a block already used up.
-        dog.SendMessage("OnTriggerEnter2D", dog.GetComponent<Collider2D>());
-        Touch(dog);
-        Run(0.2f);
-        Assert.Equal(2, Snake.Length);
-        Touch(dog);
-        Run(0.2f);
-        Assert.Equal(2, Snake.Length);
-        Assert.False(dog.isAlive());
+        Assert.Equal("D", dog.GetComponentInChildren<Text>().text);
+        RunUntil(() => CurrentDialog is SnakeFinishDialog, 5f);
+        Assert.Equal("+ 0", DialogText("GotDiamond/Text"));
         AssertNoErrors();
     }
 

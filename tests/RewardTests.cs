@@ -12,8 +12,6 @@ public class RewardTests : GameTest
 {
     const string Activity = "com.word.puzzle.game.connect.UnityPlayerActivity", AdBridge = "com.word.puzzle.game.connect.adbridge.AdBridge";
 
-    static void TapIn(string path) { Tap(CurrentDialog.name + "/" + path); }
-
     static bool Shown(string path) { return GameObject.Find(path) != null; }
 
     void Play()
@@ -32,12 +30,14 @@ public class RewardTests : GameTest
         return () => n;
     }
 
-    // A later launch, in a new process on the same save, where the app grants a welcome-back reward.
+    // A later launch, in a new process on the same save, where the app grants a welcome-back reward
+    // (the shipped sale, which would stand in its way, already bought).
     void Relaunch(int loginDiamonds)
     {
         Boot();
+        CPlayerPrefs.SetBool("limited_sale_1", true);
         typeof(HomeController).GetField("isLaunchingApp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-        GameHost.Boot(saveFolder);
+        Launch();
         AndroidDevice.Handle(Activity, "getLoginRewardDiamond", a => loginDiamonds);
         RunUntil(() => CurrentDialog is LoginRewardDialog, 6f);
         Run(0.5f);
@@ -406,47 +406,31 @@ public class RewardTests : GameTest
     [Fact]
     public void FloatVideoWithContentFromTheBridgeShowsAtLevelClear()
     {
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        string root = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
-        var server = new System.Net.HttpListener();
-        server.Prefixes.Add(root);
-        server.Start();
-        System.Threading.Tasks.Task.Run(() =>
+        string root = Serve(path => new byte[] { 1, 2, 3 });
+        Boot();
+        AndroidDevice.Handle(AdBridge, "getTransferFlowAds",
+            a => "{\"offers\":[{\"appId\":172,\"pkg\":\"com.example.cats\",\"videoUrl\":\"" + root + "v.mp4\",\"title\":\"Hello Cats\",\"callToAction\":\"Play Now\"}]}");
+        AndroidDevice.Handle("com.word.puzzle.game.connect.config.RemoteConfigHelper", "isKeyEnable", a => (string)a[0] == "float_ad");
+        Tap("Home/PlayButton");
+        for (int i = 0; i < 300 && !System.IO.File.Exists(DownloadManager.GetLocalFile(root + "v.mp4")); i++)
         {
-            var context = server.GetContext();
-            context.Response.OutputStream.Write(new byte[] { 1, 2, 3 });
-            context.Response.Close();
-        });
-        try
-        {
-            Boot();
-            AndroidDevice.Handle(AdBridge, "getTransferFlowAds",
-                a => "{\"offers\":[{\"appId\":172,\"pkg\":\"com.example.cats\",\"videoUrl\":\"" + root + "v.mp4\",\"title\":\"Hello Cats\",\"callToAction\":\"Play Now\"}]}");
-            AndroidDevice.Handle("com.word.puzzle.game.connect.config.RemoteConfigHelper", "isKeyEnable", a => (string)a[0] == "float_ad");
-            Tap("Home/PlayButton");
-            for (int i = 0; i < 300 && !System.IO.File.Exists(DownloadManager.GetLocalFile(root + "v.mp4")); i++)
-            {
-                GameHost.Frame();
-                System.Threading.Thread.Sleep(10);
-            }
-            Assert.True(System.IO.File.Exists(DownloadManager.GetLocalFile(root + "v.mp4")));
-            Run(2f);
-            GameObject ad = FloatVideo();
-            Assert.True(ad.activeSelf);
-            Assert.Equal(Vector3.zero, ad.transform.localScale);
-            Assert.Equal("Hello Cats", ad.transform.Find("Title").GetComponent<Text>().text);
-            Solve();
-            Run(2f);
-            Assert.Equal(Vector3.one, ad.transform.localScale);
-            Tap("Main/FloatVideoContainer/FloatVideoAd(Clone)/CallToAction");
-            Assert.Contains("com.word.puzzle.game.connect.util.Utility.openInMarket", AndroidDevice.calls);
-            TapIn("ContinueButton");
-            Assert.Equal(Vector3.zero, ad.transform.localScale);
-            AssertNoErrors();
+            GameHost.Frame();
+            System.Threading.Thread.Sleep(10);
         }
-        finally { server.Stop(); }
+        Assert.True(System.IO.File.Exists(DownloadManager.GetLocalFile(root + "v.mp4")));
+        Run(2f);
+        GameObject ad = FloatVideo();
+        Assert.True(ad.activeSelf);
+        Assert.Equal(Vector3.zero, ad.transform.localScale);
+        Assert.Equal("Hello Cats", ad.transform.Find("Title").GetComponent<Text>().text);
+        Solve();
+        Run(2f);
+        Assert.Equal(Vector3.one, ad.transform.localScale);
+        Tap("Main/FloatVideoContainer/FloatVideoAd(Clone)/CallToAction");
+        Assert.Contains("com.word.puzzle.game.connect.util.Utility.openInMarket", AndroidDevice.calls);
+        TapIn("ContinueButton");
+        Assert.Equal(Vector3.zero, ad.transform.localScale);
+        AssertNoErrors();
     }
 
     [Fact]
@@ -458,10 +442,9 @@ public class RewardTests : GameTest
         foreach (string word in LevelController.Instance.GetLevelInfo(GameState.currentChapter, GameState.currentLevel).answerInfos.Keys.Take(2))
             Reg.EventDispatcher.DispatchEvent(new AppEvent<string, int[]>("operationEnded", word, new int[0]));
         RunUntil(() => CurrencyController.GetBalance() > balance, 3f);
-        int gained = CurrencyController.GetBalance() - balance;
         Assert.Equal(balance.ToString(), counter.text);
         Run(2f);
-        Assert.Equal((balance + gained).ToString(), counter.text);
+        Assert.Equal(CurrencyController.GetBalance().ToString(), counter.text);
         AssertNoErrors();
     }
 

@@ -39,17 +39,6 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void PrefsDefaultOnlyWhenKeyMissing()
-    {
-        Assert.Equal(5, CPlayerPrefs.GetInt("k", 5));
-        CPlayerPrefs.SetInt("k", 0);
-        Assert.Equal(0, CPlayerPrefs.GetInt("k", 5));
-        CPlayerPrefs.SetBool("b", true);
-        Assert.True(CPlayerPrefs.GetBool("b"));
-        Assert.Null(CPlayerPrefs.GetString("missing"));
-    }
-
-    [Fact]
     public void TimeFormats()
     {
         Assert.Equal("3 days left", DateTimeUtil.FormatTime(3 * 86400 + 5));

@@ -64,7 +64,7 @@ public class ShopTests : GameTest
     {
         OpenShop();
         Assert.Equal("special_offer_1", Item<SpecialOfferItem>(x => true).skuInfo.Pack);
-        Assert.NotNull(Item<CardItem>(x => true));
+        Assert.Equal(Sale, Item<EventItem>(x => true).skuInfo.Pack);
         Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<ShopItem>().Length);
         Assert.NotNull(Item<WatchAd>(x => true));
         int balance = CurrencyController.GetBalance();

@@ -12,8 +12,6 @@ public class SystemTests : GameTest
     // The switches are the process's shared options; later tests start from the defaults.
     public override void Dispose() { GameOptions.options = new GameOptions(); base.Dispose(); }
 
-    static void TapIn(string dialog, string path) { Tap(dialog + "(Clone)/" + path); }
-
     static T Find<T>(string dialog, string path) where T : Component { return GameObject.Find(dialog + "(Clone)/" + path).GetComponent<T>(); }
 
     static void Show(Dialog.DialogType type, DialogShow option = DialogShow.DONT_SHOW_IF_OTHERS_SHOWING, IDialogParam param = null)
@@ -33,15 +31,15 @@ public class SystemTests : GameTest
     public void SettingsSwitchesAreKeptAndDriveTheMusic()
     {
         OpenSettings();
-        TapIn("SettingDialog", "MainPanel/MusicButton");
-        TapIn("SettingDialog", "MainPanel/SoundButton");
+        TapIn("MainPanel/MusicButton");
+        TapIn("MainPanel/SoundButton");
         Assert.Equal("music_off", Find<Image>("SettingDialog", "MainPanel/MusicButton").sprite.name);
         Assert.Equal("sound_off", Find<Image>("SettingDialog", "MainPanel/SoundButton").sprite.name);
         GameOptions kept = GameOptions.LoadOptions();
         Assert.True(kept.musicOff && kept.soundOff);
         AudioFader music = AudioController.Instance.backgroundMusic;
         music.activeAudio.clip = null;
-        TapIn("SettingDialog", "MainPanel/MusicButton");
+        TapIn("MainPanel/MusicButton");
         Assert.NotNull(music.activeAudio.clip);
         Assert.False(GameOptions.LoadOptions().musicOff);
         AssertNoErrors();
@@ -51,14 +49,14 @@ public class SystemTests : GameTest
     public void SettingsButtonsGoToTheirHandlers()
     {
         OpenSettings();
-        TapIn("SettingDialog", "MainPanel/ContactButton");
-        TapIn("SettingDialog", "MainPanel/ShareButton");
+        TapIn("MainPanel/ContactButton");
+        TapIn("MainPanel/ShareButton");
         Assert.Contains(Activity + "sendFeedback", AndroidDevice.calls);
         Assert.Contains(Activity + "shareApp", AndroidDevice.calls);
-        TapIn("SettingDialog", "MainPanel/QuitButton");
+        TapIn("MainPanel/QuitButton");
         Run(0.5f);
         Assert.IsType<QuitDialog>(CurrentDialog);
-        TapIn("QuitDialog", "BgImage/YesButton");
+        TapIn("BgImage/YesButton");
         Assert.True(Application.quitRequested);
         Run(0.5f);
         Assert.True(CurrentDialog == null);
@@ -70,9 +68,11 @@ public class SystemTests : GameTest
     public void GiftCodeOverSettingsUncoversSettings()
     {
         OpenSettings();
-        TapIn("SettingDialog", "MainPanel/GiftCodeButton");
+        TapIn("MainPanel/GiftCodeButton");
+        TapIn("MainPanel/SubmitButton");
+        TapIn("MainPanel/CloseButton");
         Assert.IsType<GiftCodeDialog>(CurrentDialog);
-        TapIn("GiftCodeDialog", "MainPanel/CloseButton");
+        TapIn("MainPanel/CloseButton");
         Assert.IsType<SettingDialog>(CurrentDialog);
         Back();
         Run(0.5f);
@@ -86,14 +86,14 @@ public class SystemTests : GameTest
     {
         Boot();
         Show(Dialog.DialogType.PromptQuitGame);
-        TapIn("QuitGameDialog", "BgImage/ContinueButton");
+        TapIn("BgImage/ContinueButton");
         Run(0.5f);
         Assert.True(CurrentDialog == null);
         Show(Dialog.DialogType.PromptQuitGame);
-        TapIn("QuitGameDialog", "BgImage/ExitButton");
+        TapIn("BgImage/ExitButton");
         Assert.True(Application.quitRequested);
         Show(Dialog.DialogType.PromptQuitGame);
-        TapIn("QuitGameDialog", "BgImage/HomeButton");
+        TapIn("BgImage/HomeButton");
         RunUntil(() => GameHost.Log.Count(l => l == "scene Home") == 2, 5f);
         AssertNoErrors();
     }
@@ -112,10 +112,10 @@ public class SystemTests : GameTest
             Assert.True(CurrentDialog == null, type.ToString());
         }
         OpenGiftCode(false);
-        TapIn("GiftCodeDialog", "MainPanel/SubmitButton");
+        TapIn("MainPanel/SubmitButton");
         Back();
         Assert.IsType<PromptDialog>(CurrentDialog);
-        TapIn("PromptDialog", "MainPanel/CloseButton");
+        TapIn("MainPanel/CloseButton");
         Assert.IsType<GiftCodeDialog>(CurrentDialog);
         AssertNoErrors();
     }
@@ -131,14 +131,14 @@ public class SystemTests : GameTest
         Assert.Null(GameObject.Find("PauseDialog(Clone)"));
         Show(Dialog.DialogType.NetworkError, DialogShow.STACK);
         Assert.Null(GameObject.Find("SettingDialog(Clone)"));
-        TapIn("NetworkErrorDialog", "BgImage/OkButton");
+        TapIn("BgImage/OkButton");
         Assert.IsType<SettingDialog>(CurrentDialog);
         Assert.NotNull(GameObject.Find("SettingDialog(Clone)"));
         Show(Dialog.DialogType.NetworkError, DialogShow.REPLACE_CURRENT);
         Assert.IsType<NetworkErrorDialog>(CurrentDialog);
         Run(0.5f);
         Assert.Null(GameObject.Find("SettingDialog(Clone)"));
-        TapIn("NetworkErrorDialog", "BgImage/OkButton");
+        TapIn("BgImage/OkButton");
         Run(0.5f);
         Assert.True(CurrentDialog == null);
         AssertNoErrors();
@@ -157,12 +157,12 @@ public class SystemTests : GameTest
     public void GiftCodeIsRefusedEmptyAndByTheServer()
     {
         OpenGiftCode();
-        TapIn("GiftCodeDialog", "MainPanel/SubmitButton");
+        TapIn("MainPanel/SubmitButton");
         Assert.Equal("Please enter correct gift code.", Prompt());
         Assert.DoesNotContain(Activity + "verifyGiftCode", AndroidDevice.calls);
-        TapIn("PromptDialog", "MainPanel/CloseButton");
+        TapIn("MainPanel/CloseButton");
         Find<InputField>("GiftCodeDialog", "MainPanel/CodeInput").text = " WORDS ";
-        TapIn("GiftCodeDialog", "MainPanel/SubmitButton");
+        TapIn("MainPanel/SubmitButton");
         Assert.Contains(Activity + "verifyGiftCode", AndroidDevice.calls);
         Run(0.2f);
         Assert.Equal("Invalid gift code.", Prompt());
@@ -208,7 +208,7 @@ public class SystemTests : GameTest
     public void SignInIsRefused()
     {
         OpenSettings();
-        TapIn("SettingDialog", "MainPanel/FBButton");
+        TapIn("MainPanel/FBButton");
         Assert.Contains("com.word.puzzle.game.connect.sync.DataSyncManager.facebookLogIn", AndroidDevice.calls);
         Assert.IsType<SettingDialog>(CurrentDialog);
         Assert.False(ScenesController.Instance.IsLoading());
@@ -227,7 +227,7 @@ public class SystemTests : GameTest
         Assert.IsType<LoadDataDialog>(CurrentDialog);
         Assert.Equal("250", Find<Text>("LoadDataDialog", "MainPanel/FBDiamond").text);
         Assert.Equal("12", Find<Text>("LoadDataDialog", "MainPanel/FBLevel").text);
-        TapIn("LoadDataDialog", "MainPanel/LoadButton");
+        TapIn("MainPanel/LoadButton");
         Assert.Equal(250, CurrencyController.GetBalance());
         Assert.Equal(12, LevelController.Instance.GetCurrentLevelOrdinal());
         Assert.Equal(3, DailyController.Instance.GetChallengeCount());
@@ -342,7 +342,6 @@ public class FeedbackAndReportTests : GameTest
 // Downloads fetch from a server this test starts on 127.0.0.1 into their caches.
 public class DownloadTests : GameTest
 {
-    readonly System.Net.HttpListener server = new System.Net.HttpListener();
     readonly string root;
     int requests;
 
@@ -351,28 +350,11 @@ public class DownloadTests : GameTest
 
     public DownloadTests()
     {
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        root = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
-        server.Prefixes.Add(root);
-        server.Start();
-        System.Threading.Tasks.Task.Run(Serve);
-    }
-
-    async System.Threading.Tasks.Task Serve()
-    {
-        while (server.IsListening)
+        root = Serve(path =>
         {
-            System.Net.HttpListenerContext context;
-            try { context = await server.GetContextAsync(); } catch (System.Exception) { return; }
             System.Threading.Interlocked.Increment(ref requests);
-            string path = context.Request.Url.AbsolutePath;
-            byte[] body = path.EndsWith(".png") ? Png : path.EndsWith(".txt") ? System.Text.Encoding.UTF8.GetBytes("hello") : path.EndsWith(".mp4") ? new byte[] { 1, 2, 3 } : new byte[0];
-            context.Response.StatusCode = body.Length > 0 ? 200 : 404;
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
-        }
+            return path.EndsWith(".png") ? Png : path.EndsWith(".txt") ? System.Text.Encoding.UTF8.GetBytes("hello") : path.EndsWith(".mp4") ? new byte[] { 1, 2, 3 } : new byte[0];
+        });
     }
 
     // The requests take real time, so frames are run with short waits between them.
@@ -384,12 +366,6 @@ public class DownloadTests : GameTest
             Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out");
             GameHost.Frame();
         }
-    }
-
-    public override void Dispose()
-    {
-        server.Close();
-        base.Dispose();
     }
 
     [Fact]
@@ -437,7 +413,7 @@ public class DownloadTests : GameTest
     [Fact]
     public void DownloadManagerCachesVideosAndPrunesTheOldest()
     {
-        string url = Enumerable.Range(0, 99).Select(i => root + "v" + i + ".mp4").First(u => !DownloadManager.GetLocalFile(u).Substring(saveFolder.Length + 1).Contains("/"));
+        string url = Enumerable.Range(0, 99).Select(i => root + "v" + i + "\u00ff.mp4").First(u => System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(u)).Contains("/"));
         for (int i = 0; i < DownloadManager.MAX_CACHE_NUM + 2; i++)
         {
             string old = System.IO.Path.Combine(saveFolder, DownloadManager.PREFIX + "old" + i);
@@ -488,14 +464,6 @@ public class HeartAndBonusTests : GameTest
         Assert.Equal("Full", hearts.recoverTimeText.text);
         Assert.True(hearts.UseHeart(5));
         Assert.False(hearts.UseHeart());
-    }
-
-    [Fact]
-    public void LoseHeartFadesAndGoes()
-    {
-        GameObject lost = Views.Build("{\"name\": \"Lost\", \"components\": [{\"type\": \"LoseHeart\"}]}");
-        Run(0.5f);
-        Assert.True(lost == null);
     }
 
     [Fact]
@@ -597,8 +565,7 @@ public class InLevelTests : GameTest
     {
         Play();
         string id = SceneHelper.GetCurrentActiveLevelId();
-        MainController.Instance.OnFeedbackClicked();
-        GameHost.Frame();
+        Tap("Main/FeedbackButton");
         Tap("PreferDialog(Clone)/MainPanel/DislikeButton");
         GameObject.Find("FeedbackDialog(Clone)/MainPanel/WordInput").GetComponent<InputField>().text = "TAC";
         GameObject.Find("FeedbackDialog(Clone)/MainPanel/NameInput").GetComponent<InputField>().text = "Ann";

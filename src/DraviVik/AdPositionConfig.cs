@@ -9,7 +9,6 @@ namespace DraviVik
     [Serializable]
     public class AdPositionConfig
     {
-        public int position;
         public AdKeyConfig[] ads;
     }
 }

@@ -58,6 +58,7 @@ namespace UnityEngine
             foreach (Action a in due) Guard(a);
             RunStarts();
             Each("FixedUpdate");
+            Physics2D.Step(Guard);
             Each("Update");
             foreach (Routine r in routines.ToList())
             {
@@ -350,12 +351,6 @@ namespace UnityEngine
         {
             Routine r = routines.FirstOrDefault(x => x.owner == owner && x.root == routine);
             if (r != null) Finish(r);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
-        {
-            foreach (Routine r in routines.Where(x => x.owner == owner && x.root.GetType().Name.Contains("<" + methodName + ">")).ToList())
-                Finish(r);
         }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)

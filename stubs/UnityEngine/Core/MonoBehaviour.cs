@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = GameObject.FindMessageMethod(GetType(), methodName, value);
@@ -21,14 +19,10 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutine(this, routine); }
 
-        public void StopCoroutine(string methodName) { EngineLoop.StopCoroutine(this, methodName); }
-
         public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time, -1f); }
 
         public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -79,10 +79,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent, true, new Tuple<Vector3, Quaternion>(position, rotation));
         }
 
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null); }
-
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null); }
-
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
         public static T[] FindObjectsOfType<T>() where T : Object

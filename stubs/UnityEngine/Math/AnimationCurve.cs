@@ -11,8 +11,6 @@ namespace UnityEngine
         public WrapMode preWrapMode = WrapMode.ClampForever;
         public WrapMode postWrapMode = WrapMode.ClampForever;
 
-        public AnimationCurve() : this(new Keyframe[0]) { }
-
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;

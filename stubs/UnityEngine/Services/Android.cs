@@ -1,7 +1,8 @@
 // Stand-in for Unity's Java bridge (AndroidJavaClass) and the Android app behind it (no Android on
 // .NET): every static call is recorded in AndroidDevice.calls and answered by a handler the host or a
 // test plugs in, else by the type's default (null, 0, false), as an install without those services
-// would; getDataFilesDir answers the save folder. Services answer through UnitySendMessage a frame later.
+// would; getDataFilesDir answers the save folder, and the app's remote function switches
+// (isFuncSwitchOn) answer on. Services answer through UnitySendMessage a frame later.
 using System;
 using System.Collections.Generic;
 
@@ -62,6 +63,7 @@ namespace UnityEngine
             string key = className + "." + method;
             calls.Add(key);
             if (handlers.TryGetValue(key, out Func<object[], object> answer)) return answer(args);
+            if (method == "isFuncSwitchOn") return true;
             return method == "getDataFilesDir" ? Application.persistentDataPath : null;
         }
     }

@@ -23,10 +23,6 @@ namespace UnityEngine
 
         public string error { get; private set; }
 
-        public bool isDone { get { return done; } }
-
-        public byte[] bytes { get { return data; } }
-
         public string text { get { return Encoding.UTF8.GetString(data); } }
 
         public Texture2D texture
