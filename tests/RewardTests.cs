@@ -132,10 +132,12 @@ public class RewardTests : GameTest
     public void FreeHintVideoOpensTheCollectDialogThatCreditsItsDiamondsOnce()
     {
         Play();
-        int balance = CurrencyController.GetBalance();
+        int balance = CurrencyController.GetBalance(), watches = -1;
+        Reg.EventDispatcher.AddEventListener<AppEvent<int>>(EventName.ADJUST_COUNTER_ON_WATCHING, e => watches = e.data);
         Tap("Main/FreeHintButton");
         Assert.IsType<FreeHintDialog>(CurrentDialog);
         TapIn("BgImage/WatchVideoButton");
+        Assert.Equal(1, watches);
         Run(0.2f);
         Assert.IsType<FreeHintCollectDialog>(CurrentDialog);
         Assert.Equal("+20", CurrentDialog.transform.Find("BgImage/AddText").GetComponent<Text>().text);
