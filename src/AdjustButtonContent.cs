@@ -51,6 +51,7 @@ public class AdjustButtonContent : MonoBehaviour, IPointerDownHandler, IPointerU
         {
             // The offset is taken from the current position, so changing contentMoveOffset while
             // pressed leaves the content displaced.
+            content.transform.DOKill (true);
             content.transform.DOLocalMoveY (content.transform.localPosition.y - contentMoveOffset, 0.1f);
         }
 
@@ -60,6 +61,7 @@ public class AdjustButtonContent : MonoBehaviour, IPointerDownHandler, IPointerU
             {
                 if (go != null)
                 {
+                    go.transform.DOKill (true);
                     go.transform.DOLocalMoveY (go.transform.localPosition.y - contentMoveOffset, 0.1f);
                 }
             }
@@ -70,6 +72,7 @@ public class AdjustButtonContent : MonoBehaviour, IPointerDownHandler, IPointerU
     {
         if (content != null)
         {
+            content.transform.DOKill (true);
             content.transform.DOLocalMoveY (content.transform.localPosition.y + contentMoveOffset, 0.1f);
         }
 
@@ -79,6 +82,7 @@ public class AdjustButtonContent : MonoBehaviour, IPointerDownHandler, IPointerU
             {
                 if (go != null)
                 {
+                    go.transform.DOKill (true);
                     go.transform.DOLocalMoveY (go.transform.localPosition.y + contentMoveOffset, 0.1f);
                 }
             }
