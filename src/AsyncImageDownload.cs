@@ -6,7 +6,12 @@ using UnityEngine;
 
 public class AsyncImageDownload : MonoBehaviour
 {
-    private AsyncImageDownload instance;
+    private static AsyncImageDownload instance;
+
+    private void Awake()
+    {
+        Init();
+    }
 
     public AsyncImageDownload GetInstance()
     {
