@@ -32,7 +32,7 @@ public class ChapterInfo<T>
 	public void SetLevelInfo(int level, T levelInfo)
 	{
 		// Does not check the list size, so a level inside numLevels but past the list throws.
-		if (level <= numLevels)
+		if (level <= NumLevels)
 		{
 			levels[level - 1] = levelInfo;
 		}
