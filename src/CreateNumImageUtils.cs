@@ -13,6 +13,10 @@ public class CreateNumImageUtils : MonoBehaviour
 
     public void NumImageInit(float iconDistance, int num)
     {
+        foreach (Transform child in numImageParent)
+        {
+            Destroy(child.gameObject);
+        }
         numImageParent.DetachChildren();
         spriteList.Clear();
 
