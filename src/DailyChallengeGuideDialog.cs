@@ -20,9 +20,11 @@ public class DailyChallengeGuideDialog : Dialog
     {
         base.OnShow();
         SoundHelper.Open();
-        // Listeners are added on every show without removing old ones, so a repeated show adds
-        // further handlers to each button.
+        // Listeners are replaced on every show, so each button keeps a single handler.
         panel = transform.Find("BgImage").gameObject;
+        panel.transform.Find("GoButton").GetComponent<Button>().onClick.RemoveAllListeners();
+        panel.transform.Find("NotButton").GetComponent<Button>().onClick.RemoveAllListeners();
+        panel.transform.Find("CloseButton").GetComponent<Button>().onClick.RemoveAllListeners();
         panel.transform.Find("GoButton").GetComponent<Button>().onClick.AddListener(delegate {
             OnGoButtonClick();
             UserBehaviorUtil.TrackUserBehavior("dp_guide","go",true);
