@@ -4,6 +4,10 @@ public class DailyChallengeUnlockedTriggerContidion : TriggerBaseCondition
     public override bool Detect(TriggerBaseContext ctx)
     {
         SimpleJSON.JSONNode config = MonoSingleton<ConfigController>.Instance.GetTrigger("daily_challenge_guide");
+        if(config == null)
+        {
+            return false;
+        }
         //需要1.获取解锁关卡
         PlayModeEntryInfo entryInfo = MonoSingleton<PlayModeController>.Instance.GetEntryInfo(PlayMode.Daily);
         if(entryInfo == null)
