@@ -36,7 +36,7 @@ public class DailyController : MonoSingleton<DailyController>
         {
             // Numeric ids are offset by 10000 so they cannot clash with main-game level ids;
             // non-numeric ids get a "dc" prefix instead.
-            info.id = string.Format("{0}", jsonNode["id"].AsInt + 10000);
+            info.id = string.Format("{0}", int.Parse((string)jsonNode["id"]) + 10000);
         }
         catch (Exception)
         {
