@@ -89,9 +89,10 @@ public class DownloadController : MonoSingleton<DownloadController> {
         StartCoroutine(HTTPClient.GET(url, delegate (WWW www) {
             // An 8x8 texture is treated as a failed load and is not cached; every path still calls
             // Done so the slot is released.
-            if (null != www && string.IsNullOrEmpty(www.error) && !(www.texture.width == 8 && www.texture.height == 8)) {
+            Texture2D wwwTexture = (null != www && string.IsNullOrEmpty(www.error)) ? www.texture : null;
+            if (null != wwwTexture && !(wwwTexture.width == 8 && wwwTexture.height == 8)) {
                 try {
-                    var texture = www.texture;
+                    var texture = wwwTexture;
                     var bytes = texture.EncodeToPNG();
                     FileUtil.SaveBin(path, bytes);
 
@@ -102,6 +103,9 @@ public class DownloadController : MonoSingleton<DownloadController> {
                 }
             } else {
                 Done(url);
+            }
+            if (null != wwwTexture) {
+                UnityEngine.Object.Destroy(wwwTexture);
             }
         }));
     }
