@@ -17,7 +17,7 @@ public class FadeInOut : MonoBehaviour
         seq.Append(targetText.DOFade(1, 0.1f));
         seq.Join(targetText.transform.DOScale(new Vector3(1,1), 0.2f));
         seq.AppendInterval(0.2f);
-        seq.Append(targetText.DOFade(1, 0.15f));
+        seq.Append(targetText.DOFade(0, 0.15f));
         seq.AppendCallback(()=>
         {
            // The text object is deactivated when the sequence ends, about 0.55 s after Start.
