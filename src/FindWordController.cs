@@ -236,6 +236,7 @@ public class FindWordController : BaseController {
     }
 
     private void RefreshLevel(bool isRefreshLevelInfo = true) {
+        isAnswerChecked = false;
         progressBar.value = 1;
         heartInProgressBar.SetAlpha(1);
 
@@ -584,7 +585,12 @@ public class FindWordController : BaseController {
     }
 
     private bool isSelectedWordExist;
+    private bool isAnswerChecked;
     private void CheckAnswer(bool isAnswerMatched) {
+        if (isAnswerChecked) {
+            return;
+        }
+        isAnswerChecked = true;
         Reg.EventDispatcher.DispatchEventWith("roundWillFinish", isAnswerMatched);
 
         ShowMark(isAnswerMatched);

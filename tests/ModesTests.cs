@@ -332,6 +332,24 @@ public class FindWordTests : ModeTest
     }
 
     [Fact]
+    public void AnAnswerTappedTwiceCountsOnce()
+    {
+        Enter(PlayMode.Find, SceneHelper.FIND_MODE);
+        for (int picks = 0; Field<FindLevelData.FindWordsLevel>(FindWordController.Instance, "levelInfo").type != 1; picks++)
+        {
+            Assert.True(picks < 20, "no yes or no round");
+            Pick(true);
+        }
+        string asked = Regex.Match(Text("FindWord/Message"), ">(\\w+)<").Groups[1].Value.ToLower();
+        string wrong = Field<FindLevelData.FindWordsLevel>(FindWordController.Instance, "levelInfo").answers.right.Contains(asked) ? "FindWord/YesOrNo/No" : "FindWord/YesOrNo/Yes";
+        Tap(wrong);
+        Tap(wrong);
+        Run(1.5f);
+        Assert.Equal(new[] { 1f, 1f, 0.4f }, Hearts("FindWord"));
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void TryModeIsWonByTenRightAnswersAndLostWithTheLives()
     {
         Reg.isInTryMode = true;
