@@ -24,6 +24,7 @@ public class FreeHintCollectDialog : Dialog
     currentParam = this.dialogParam as FreeHintCollectDialogParam;
 
     panel = transform.Find("BgImage").gameObject;
+    panel.transform.Find ("CollectButton").GetComponent<Button>().onClick.RemoveAllListeners();
     panel.transform.Find ("CollectButton").GetComponent<Button>().onClick.AddListener(() => {OnCollectButtonClick();});
     addText = panel.transform.Find ("AddText").GetComponent<Text>();
 
