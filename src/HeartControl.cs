@@ -66,6 +66,7 @@ public class HeartControl : MonoBehaviour {
 
 				if (heartNum < INITIAL_HEART_NUM)
 				{
+					startRecoverTime = startRecoverTime.AddSeconds(SINGLE_HEART_RECOVER_TIME);
 					currentRecoverTime = SINGLE_HEART_RECOVER_TIME;
 				}
 			}
@@ -103,6 +104,7 @@ public class HeartControl : MonoBehaviour {
 					if (seconds >= SINGLE_HEART_RECOVER_TIME) {
 						seconds -= SINGLE_HEART_RECOVER_TIME;
 						heartNum++;
+						startRecoverTime = startRecoverTime.AddSeconds(SINGLE_HEART_RECOVER_TIME);
 					} else {
 						currentRecoverTime = SINGLE_HEART_RECOVER_TIME-seconds;
 						break;

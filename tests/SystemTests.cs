@@ -437,7 +437,7 @@ public class HeartAndBonusTests : GameTest
 {
     static HeartControl Hearts() { return Views.Build("{\"name\": \"Hearts\", \"components\": [{\"type\": \"HeartControl\"}]}").GetComponent<HeartControl>(); }
 
-    // Hearts recover one per 30 minutes away; used hearts are saved on pause.
+    // Hearts recover one per 30 minutes away, counted once; used hearts are saved on pause.
     [Fact]
     public void HeartsRecoverWhileAwayAndAreSavedOnPause()
     {
@@ -450,6 +450,8 @@ public class HeartAndBonusTests : GameTest
         Assert.StartsWith("28:", hearts.recoverTimeText.text);
         hearts.SendMessage("OnApplicationPause", true);
         Assert.Equal(0, HeartInfo.LoadInfo().heartNum);
+        hearts.SendMessage("OnApplicationPause", false);
+        Assert.Equal("0", hearts.heartNumText.text);
         hearts.OpenUnlimited(1);
         Assert.True(hearts.UseHeart(2));
         Assert.Equal("0", hearts.heartNumText.text);
