@@ -10,6 +10,7 @@ public class HomeVipEntry : MonoBehaviour {
     private RectTransform containerTransform;
     
     private Sequence sequence;
+    private float? restPosX;
     /// <summary>
     /// Showing always restarts the slide-in; hiding only deactivates and leaves any running
     /// sequence alone.
@@ -23,12 +24,16 @@ public class HomeVipEntry : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Waits 0.5 s, then slides the container 179 units left over 0.2 s, measured from wherever it
-    /// currently sits.
+    /// Waits 0.5 s, then slides the container 179 units left over 0.2 s, measured from the position
+    /// it had when first shown.
     /// </summary>
     public void StartAnim() {
         sequence = DOTween.Sequence();
-        var posX = containerTransform.anchoredPosition.x;
+        if (restPosX == null) {
+            restPosX = containerTransform.anchoredPosition.x;
+        }
+        var posX = restPosX.Value;
+        containerTransform.anchoredPosition = new Vector2(posX, containerTransform.anchoredPosition.y);
         var width = containerTransform.sizeDelta.x;
         sequence.AppendInterval(0.5f);
         sequence.Append(containerTransform.DOAnchorPosX(posX - 179f, 0.2f).SetEase(Ease.OutQuart));
