@@ -634,8 +634,8 @@ public class LevelController : MonoSingleton<LevelController>
         GetLevelChapterAndLevel(startLevel, out chapter, out level);
         AndroidAdBridge.Instance.logMsg("GenerateLevels," + startLevel + ",,,,2");
 
-        // The walk stops at totalLevels as well as the segment end. Here allLevelInfos is indexed
-        // directly, so every ordinal walked must be loaded.
+        // The walk stops at totalLevels as well as the segment end. Ordinals that are not loaded
+        // are skipped, while chapter and level still advance.
         for (int i = startLevel; i < startLevel + LEVEL_COUNT_PER_SEGMENT && i <= totalLevels; i++)
         {
             int levelOrdinal = i;
@@ -645,12 +645,12 @@ public class LevelController : MonoSingleton<LevelController>
                 {
                     AddGameLevelInfo(chapter, levelOrdinal, allCrossLevelInfos[crossIndex++]);
                 }
-                else
+                else if (allLevelInfos.ContainsKey(i))
                 {
                     AddGameLevelInfo(chapter, levelOrdinal, allLevelInfos[i]);
                 }
             }
-            else
+            else if (allLevelInfos.ContainsKey(i))
             {
                 AddGameLevelInfo(chapter, levelOrdinal, allLevelInfos[i]);
                 AndroidAdBridge.Instance.logMsg("GenerateLevels,AddGameLevelInfo" + i);
