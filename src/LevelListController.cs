@@ -554,14 +554,19 @@ public class LevelListController : BaseController
     void CenterToSelected(float targetY, bool animated)
     {
         float centerY = scrollRectTransform.rect.size.y * 0.5f;
+        float contentHeight = chapterButtonNum * CHAPTER_SPACE;
+        if (isExpanding)
+        {
+            contentHeight += LEVEL_SPACE * chapterItemDataSource[currentUnfurledChapter - 1].levelCount + LEVEL_START_SPACE;
+        }
         // 当预想中的描点位置小于屏幕的一半，则置于顶部
         if (targetY <= centerY)
         {
             targetY = 0;
         }
-        else if (targetY + centerY >= chapterButtonNum * CHAPTER_SPACE)
+        else if (targetY + centerY >= contentHeight)
         {
-            targetY = chapterButtonNum * CHAPTER_SPACE - centerY;
+            targetY = contentHeight - centerY;
         }
         else
         {
