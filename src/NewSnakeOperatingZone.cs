@@ -180,7 +180,7 @@ public class NewSnakeOperatingZone : MonoBehaviour
 		this.UpdateCurrentSpeed();
 		this.cellDistance = 200f;
 		this.totalDistance = 0f;
-		this.currentLineIndex = 0;
+		this.currentLineIndex = 1;
 		// For example, with a 1000-high view, items are recycled once they are below -1230.
 		this.finalPoint = -this.viewSize.y - 230f;
 		this.blocksTransform.anchoredPosition = this.blocksOriginalPosition;
@@ -423,7 +423,7 @@ public class NewSnakeOperatingZone : MonoBehaviour
 				}
 				this.originMouseX = vector3.x;
 			}
-			if (Input.GetMouseButtonUp(0))
+			if (!Input.GetMouseButton(0))
 			{
 				this.originMouseX = float.MinValue;
 			}
@@ -546,8 +546,7 @@ public class NewSnakeOperatingZone : MonoBehaviour
 				}
 				this.bars.RemoveRange(count, num - count);
 			}
-			// One new line every 200 units scrolled; the first spawns as soon as any distance is
-			// covered.
+			// One new line every 200 units scrolled; StartRun has already placed the first.
 			float single5 = (float)this.currentLineIndex * this.cellDistance;
 			this.totalDistance += single4;
 			if (single5 < this.totalDistance)
