@@ -226,7 +226,7 @@ public abstract class OperatingZone<T> : MonoBehaviour where T : AnswerInfo
         for (int i = 0; i < numLetters; i++)
         {
             var box = letterBoxes[i];
-            box.myRectTransform.localPosition = originPosition;
+            box.myRectTransform.position = originPosition;
             if (i == 0)
                 tweener.Append(box.transform.DOMove(letterPositions[i], 0.2f));
             else
