@@ -27,15 +27,15 @@ public static class RandomUtil
 
     /// <summary>
     /// Picks a random element whose index is not in excludes and returns that index through index;
-    /// it is -1 with default(T) when excludes is longer than the collection.
+    /// it is -1 with default(T) when excludes leave no index to pick.
     /// </summary>
     public static T GetRandomItem<T>(this ICollection<T> source, out int index, int[] excludes)
     {
         int count = source.Count;
         if (!excludes.IsNullOrEmpty())
         {
-            // Only the length is checked, so duplicate or out-of-range excludes can still remove
-            // every index, and the Range call below then indexes an empty list.
+            // Only the length is checked here, so duplicate or out-of-range excludes can still remove
+            // every index; that case is caught once the excluded indices are removed.
             if (excludes.Length > count)
             {
                 index = -1;
@@ -45,6 +45,11 @@ public static class RandomUtil
             List<int> index_list_tmp = new List<int>(Enumerable.Range(0, count));
             // Example: count 5, excludes {1,3} leaves {0,2,4} to choose from.
             index_list_tmp.RemoveAll(x => excludes.Contains(x));
+            if (index_list_tmp.Count == 0)
+            {
+                index = -1;
+                return default(T);
+            }
 
             // The int overload of Random.Range excludes its max, so this stays inside the list.
             index = index_list_tmp[UnityEngine.Random.Range(0, index_list_tmp.Count)];
@@ -73,6 +78,11 @@ public static class RandomUtil
 
             List<int> index_list_tmp = new List<int>(Enumerable.Range(0, count));
             index_list_tmp.RemoveAll(x => excludes.Contains(x));
+            if (index_list_tmp.Count == 0)
+            {
+                index = -1;
+                return default(T);
+            }
 
             index = index_list_tmp[UnityEngine.Random.Range(0, index_list_tmp.Count)];
         }
@@ -99,6 +109,11 @@ public static class RandomUtil
 
             List<int> index_list_tmp = new List<int>(Enumerable.Range(0, count));
             index_list_tmp.RemoveAll(x => excludes.Contains(x));
+            if (index_list_tmp.Count == 0)
+            {
+                index = -1;
+                return default(T);
+            }
 
             index = index_list_tmp[UnityEngine.Random.Range(0, index_list_tmp.Count)];
         }
@@ -125,6 +140,11 @@ public static class RandomUtil
 
             List<int> index_list_tmp = new List<int>(Enumerable.Range(0, count));
             index_list_tmp.RemoveAll(x => excludes.Contains(x));
+            if (index_list_tmp.Count == 0)
+            {
+                index = -1;
+                return default(T);
+            }
             index = index_list_tmp[UnityEngine.Random.Range(0, index_list_tmp.Count)];
         }
         else
