@@ -38,11 +38,11 @@ public class RedDot : MonoBehaviour
 
     void OnEnable()
     {
-        seq.Restart(true);
+        if (seq != null) seq.Restart(true);
     }
 
     void OnDisable()
     {
-        seq.Pause();
+        if (seq != null) seq.Pause();
     }
 }
