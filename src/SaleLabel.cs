@@ -32,6 +32,18 @@ public class SaleLabel : MonoBehaviour
         seq.Play();
     }
 
+    void OnEnable()
+    {
+        // Start handles the first enable; later enables resume here.
+        if (seq == null)
+        {
+            return;
+        }
+        currentTime = MonoSingleton<SaleController>.Instance.SaleContext.GetTime();
+        countDown.StartCountDown(currentTime, true);
+        seq.Play();
+    }
+
     void OnDisable()
     {
         countDown.StopCountDown();
