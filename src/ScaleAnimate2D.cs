@@ -53,7 +53,7 @@ public class ScaleAnimate2D : MonoBehaviour
             time += Time.deltaTime;
             float currentScale = scale * animationCurve.Evaluate(time);
             // Sets a uniform X and Y scale with Z fixed at 1. Stop leaves the last value in place.
-            this.transform.localScale = new Vector3(currentScale, currentScale, 1);
+            targetTransform.localScale = new Vector3(currentScale, currentScale, 1);
         }
     }
 }
