@@ -147,11 +147,10 @@ public class ScrollGridView : MonoBehaviour
         float cellOffsetY = cellSize.y * 0.5F;
 
         int index = 0;
-        // Near the bottom it pins the first index so the elements end at maxCount; that value is
-        // used as a row below.
-        if(containerOffset.y + viewSize.y >= maxCount * totalItemHeight)
+        // Near the bottom it pins the first row so the elements end at the last row.
+        if(containerOffset.y + viewSize.y >= numberOfRows * totalItemHeight)
         {
-            index = maxCount - elements.Count;
+            index = Mathf.Max(0, numberOfRows - elements.Count / numberOfColumns);
         }
         else if(containerOffset.y <= totalItemHeight)
         {
