@@ -48,8 +48,11 @@ public class WordCollectionItem : ScrollGridViewElement<WordDataFormat.WordItem>
                     wordText.color = new Color(1, 1, 1);
                     break;
             }
-            // This runs for every state, so it replaces the number Reset wrote for a Locked item.
-            wordText.text = elementData.word;
+            // This runs for every state except Locked, which keeps the number Reset wrote.
+            if (elementData.state != WordStat.Locked)
+            {
+                wordText.text = elementData.word;
+            }
         }
     }
 
