@@ -92,10 +92,6 @@ public class NewSnakeOperatingZone : MonoBehaviour
 
 	private List<TimeDeltaAction> actions;
 
-	public NewSnakeOperatingZone()
-	{
-	}
-
 	public void Initialize()
 	{
 		this.viewSize = this.blocksTransform.rect.size;
@@ -236,28 +232,28 @@ public class NewSnakeOperatingZone : MonoBehaviour
 		}
 		else
 		{
-			GameLine item = this.levelInfo.Lines[this.levelIndex++];
-			int length = (int)item.Cells.Length;
-			float single = 20f;
+			GameLine line = this.levelInfo.Lines[this.levelIndex++];
+			int length = line.Cells.Length;
+			float gap = 20f;
 			// Cells share the width with 20-unit gaps, capped at 300 wide and the extra going into
 			// the gaps; e.g. a 1000-wide view with 3 cells gives 320, so cells are 300 and gaps
 			// 40.
-			Vector2 vector2 = new Vector2((this.viewSize.x + single) / (float)length - single, 180f);
-			if (vector2.x > 300f)
+			Vector2 cellSize = new Vector2((this.viewSize.x + gap) / length - gap, 180f);
+			if (cellSize.x > 300f)
 			{
-				single += vector2.x - 300f;
-				vector2.x = 300f;
+				gap += cellSize.x - 300f;
+				cellSize.x = 300f;
 			}
 			// Left edge that centres the row; with the numbers above it is (40 - 3*340)/2 = -490.
-			float single1 = (single - (float)length * (vector2.x + single)) * 0.5f;
+			float left = (gap - length * (cellSize.x + gap)) * 0.5f;
 			// This shuffled index list is never read; cells are placed in their data order.
 			List<int> list = Enumerable.Range(0, length).ToList<int>();
 			list.Shuffle<int>(new int?());
 			for (int i = 0; i < length; i++)
 			{
-				GameCell cells = item.Cells[i];
-				Vector2 vector21 = new Vector2(single1 + vector2.x * 0.5f + (float)i * (vector2.x + single), (vector2.y + 50f) * 0.5f);
-				switch (cells.Type)
+				GameCell cell = line.Cells[i];
+				Vector2 cellPosition = new Vector2(left + cellSize.x * 0.5f + i * (cellSize.x + gap), (cellSize.y + 50f) * 0.5f);
+				switch (cell.Type)
 				{
 					case GameCellType.Empty:
 					{
@@ -267,17 +263,17 @@ public class NewSnakeOperatingZone : MonoBehaviour
 					case GameCellType.Barrier:
 					{
 						NewSnakeBlock newSnakeBlock = this.spawner.Spawn();
-						newSnakeBlock.myRectTransform.anchoredPosition = vector21;
-						newSnakeBlock.SetSize(vector2);
-						newSnakeBlock.SetData(cells);
+						newSnakeBlock.myRectTransform.anchoredPosition = cellPosition;
+						newSnakeBlock.SetSize(cellSize);
+						newSnakeBlock.SetData(cell);
 						this.currentActiveBlocks.Add(newSnakeBlock);
 						break;
 					}
 					case GameCellType.Food:
 					{
 						Food food = this.foodSpawner.Spawn();
-						food.myRectTransform.anchoredPosition = vector21;
-						food.SetSize(vector2);
+						food.myRectTransform.anchoredPosition = cellPosition;
+						food.SetSize(cellSize);
 						this.foods.Add(food);
 						break;
 					}
@@ -286,8 +282,8 @@ public class NewSnakeOperatingZone : MonoBehaviour
 						Bar bar = this.barSpawner.Spawn();
 						// A bar sits half a slot to the left, on the gap before its cell, and is
 						// 30 wide.
-						bar.myRectTransform.anchoredPosition = vector21 - new Vector2(0.5f * (vector2.x + single), 0f);
-						bar.SetSize(new Vector2(30f, vector2.y));
+						bar.myRectTransform.anchoredPosition = cellPosition - new Vector2(0.5f * (cellSize.x + gap), 0f);
+						bar.SetSize(new Vector2(30f, cellSize.y));
 						this.bars.Add(bar);
 						break;
 					}
@@ -324,8 +320,7 @@ public class NewSnakeOperatingZone : MonoBehaviour
 
 	private void OnSnakeCollision(AppEvent<NewSnakeBlock> evt)
 	{
-		NewSnakeBlock newSnakeBlock = evt.data;
-		this.OnSnakeCollision(newSnakeBlock);
+		this.OnSnakeCollision(evt.data);
 	}
 
 	private void OnFoodCollision(AppEvent<Food> evt)
@@ -358,9 +353,9 @@ public class NewSnakeOperatingZone : MonoBehaviour
 		this.isPlaying = false;
 		if (success)
 		{
-			float single = this.snake.transform.localPosition.y;
-			float single1 = this.finishPoint.transform.localPosition.y - single;
-			this.snake.BreastTape(single1);
+			float snakeY = this.snake.transform.localPosition.y;
+			float distanceToFinish = this.finishPoint.transform.localPosition.y - snakeY;
+			this.snake.BreastTape(distanceToFinish);
 		}
 		Reg.EventDispatcher.DispatchEventWith<bool>("roundWillFinish", success);
 		Reg.EventDispatcher.DispatchEventWith<bool>("roundFinished", success);
@@ -370,9 +365,9 @@ public class NewSnakeOperatingZone : MonoBehaviour
 	{
 		// Each drag step becomes a 0.15 s slide of the difference, so the snake eases toward the
 		// finger.
-		float single = targetX - this.targetAnchorX;
+		float deltaX = targetX - this.targetAnchorX;
 		this.targetAnchorX = targetX;
-		this.actions.Add(new TimeDeltaAction(0.15f, single));
+		this.actions.Add(new TimeDeltaAction(0.15f, deltaX));
 	}
 
 	private float GetSnakeSwayDistance()
@@ -381,11 +376,11 @@ public class NewSnakeOperatingZone : MonoBehaviour
 		{
 			return 0f;
 		}
-		float single = 0f;
+		float sway = 0f;
 		// All pending slides advance together and their outputs are summed, so quick drags stack.
-		this.actions.ForEach((TimeDeltaAction x) => single += x.Advance(Time.deltaTime));
+		this.actions.ForEach((TimeDeltaAction x) => sway += x.Advance(Time.deltaTime));
 		this.actions.RemoveAll((TimeDeltaAction x) => x.IsEnded());
-		return single;
+		return sway;
 	}
 
 	private void Update()
@@ -400,15 +395,15 @@ public class NewSnakeOperatingZone : MonoBehaviour
 	{
 		if (this.isPlaying && !this.isPaused)
 		{
-			Vector3 vector3 = Input.mousePosition;
+			Vector3 mousePosition = Input.mousePosition;
 			// The snake's x stays within half the view width minus half its own width, either side
 			// of centre.
-			float single = (this.viewSize.x - this.snake.myRectTransform.sizeDelta.x) * 0.5f;
-			float single1 = -single;
-			Vector2 vector2 = this.snake.myRectTransform.anchoredPosition;
+			float maxX = (this.viewSize.x - this.snake.myRectTransform.sizeDelta.x) * 0.5f;
+			float minX = -maxX;
+			Vector2 position = this.snake.myRectTransform.anchoredPosition;
 			if (this.targetAnchorX == float.MinValue)
 			{
-				this.targetAnchorX = vector2.x;
+				this.targetAnchorX = position.x;
 			}
 			if (Input.GetMouseButton(0))
 			{
@@ -416,140 +411,131 @@ public class NewSnakeOperatingZone : MonoBehaviour
 				// second.
 				if (this.originMouseX != float.MinValue)
 				{
-					float single2 = vector3.x - this.originMouseX;
-					float single3 = this.targetAnchorX + single2;
-					single3 = Mathf.Clamp(single3, single1, single);
-					this.UpdateTargetAnchorX(single3);
+					float dragX = mousePosition.x - this.originMouseX;
+					float targetX = this.targetAnchorX + dragX;
+					targetX = Mathf.Clamp(targetX, minX, maxX);
+					this.UpdateTargetAnchorX(targetX);
 				}
-				this.originMouseX = vector3.x;
+				this.originMouseX = mousePosition.x;
 			}
 			if (!Input.GetMouseButton(0))
 			{
 				this.originMouseX = float.MinValue;
 			}
 			float snakeSwayDistance = this.GetSnakeSwayDistance();
-			float single4 = this.speed * Time.deltaTime;
-			this.snake.MoveBy(snakeSwayDistance, 0f, single4);
+			float scrollDistance = this.speed * Time.deltaTime;
+			this.snake.MoveBy(snakeSwayDistance, 0f, scrollDistance);
 			// In-place compaction: kept items move forward, passed items go back to the pool, and
 			// the tail is trimmed.
-			int count = 0;
-			int num = 0;
-			int count1 = this.currentActiveBlocks.Count;
-			while (num < count1)
+			int kept = 0;
+			int index = 0;
+			int blockCount = this.currentActiveBlocks.Count;
+			while (index < blockCount)
 			{
-				NewSnakeBlock item = this.currentActiveBlocks[num];
-				if (null != item)
+				NewSnakeBlock block = this.currentActiveBlocks[index];
+				if (null != block)
 				{
-					vector2 = item.myRectTransform.anchoredPosition;
-					vector2.y -= single4;
-					item.myRectTransform.anchoredPosition = vector2;
-					if (item.myRectTransform.anchoredPosition.y > this.finalPoint)
+					position = block.myRectTransform.anchoredPosition;
+					position.y -= scrollDistance;
+					block.myRectTransform.anchoredPosition = position;
+					if (block.myRectTransform.anchoredPosition.y > this.finalPoint)
 					{
-						if (count < num)
+						if (kept < index)
 						{
-							this.currentActiveBlocks[count] = item;
+							this.currentActiveBlocks[kept] = block;
 						}
-						count++;
+						kept++;
 					}
 					else
 					{
-						this.spawner.Return(item);
-						this.currentActiveBlocks[num] = null;
+						this.spawner.Return(block);
+						this.currentActiveBlocks[index] = null;
 					}
 				}
-				num++;
+				index++;
 			}
-			if (count < num)
+			if (kept < index)
 			{
-				for (count1 = this.currentActiveBlocks.Count; num < count1; num++)
+				for (blockCount = this.currentActiveBlocks.Count; index < blockCount; index++)
 				{
-					List<NewSnakeBlock> newSnakeBlocks = this.currentActiveBlocks;
-					int count2 = count;
-					count = count2 + 1;
-					newSnakeBlocks[count2] = this.currentActiveBlocks[num];
+					this.currentActiveBlocks[kept++] = this.currentActiveBlocks[index];
 				}
-				this.currentActiveBlocks.RemoveRange(count, num - count);
+				this.currentActiveBlocks.RemoveRange(kept, index - kept);
 			}
-			count = 0;
-			num = 0;
-			int count3 = this.foods.Count;
-			while (num < count3)
+			kept = 0;
+			index = 0;
+			int foodCount = this.foods.Count;
+			while (index < foodCount)
 			{
-				Food food = this.foods[num];
+				Food food = this.foods[index];
 				if (null != food)
 				{
-					vector2 = food.myRectTransform.anchoredPosition;
-					vector2.y -= single4;
-					food.myRectTransform.anchoredPosition = vector2;
+					position = food.myRectTransform.anchoredPosition;
+					position.y -= scrollDistance;
+					food.myRectTransform.anchoredPosition = position;
 					if (food.myRectTransform.anchoredPosition.y > this.finalPoint)
 					{
-						if (count < num)
+						if (kept < index)
 						{
-							this.foods[count] = food;
+							this.foods[kept] = food;
 						}
-						count++;
+						kept++;
 					}
 					else
 					{
 						this.foodSpawner.Return(food);
-						this.foods[num] = null;
+						this.foods[index] = null;
 					}
 				}
-				num++;
+				index++;
 			}
-			if (count < num)
+			if (kept < index)
 			{
-				for (count3 = this.foods.Count; num < count3; num++)
+				for (foodCount = this.foods.Count; index < foodCount; index++)
 				{
-					List<Food> foods = this.foods;
-					int count4 = count;
-					count = count4 + 1;
-					foods[count4] = this.foods[num];
+					this.foods[kept++] = this.foods[index];
 				}
-				this.foods.RemoveRange(count, num - count);
+				this.foods.RemoveRange(kept, index - kept);
 			}
-			count = 0;
-			num = 0;
-			int count5 = this.bars.Count;
-			while (num < count5)
+			kept = 0;
+			index = 0;
+			int barCount = this.bars.Count;
+			while (index < barCount)
 			{
-				Bar item1 = this.bars[num];
-				if (null != item1)
+				Bar bar = this.bars[index];
+				if (null != bar)
 				{
-					vector2 = item1.myRectTransform.anchoredPosition;
-					vector2.y -= single4;
-					item1.myRectTransform.anchoredPosition = vector2;
-					if (item1.myRectTransform.anchoredPosition.y > this.finalPoint)
+					position = bar.myRectTransform.anchoredPosition;
+					position.y -= scrollDistance;
+					bar.myRectTransform.anchoredPosition = position;
+					if (bar.myRectTransform.anchoredPosition.y > this.finalPoint)
 					{
-						if (count < num)
+						if (kept < index)
 						{
-							this.bars[count] = item1;
+							this.bars[kept] = bar;
 						}
-						count++;
+						kept++;
 					}
 					else
 					{
-						this.barSpawner.Return(item1);
-						this.bars[num] = null;
+						this.barSpawner.Return(bar);
+						this.bars[index] = null;
 					}
 				}
-				num++;
+				index++;
 			}
-			if (count < num)
+			if (kept < index)
 			{
-				for (count5 = this.bars.Count; num < count5; num++)
+				for (barCount = this.bars.Count; index < barCount; index++)
 				{
-					List<Bar> bars = this.bars;
-					int num1 = count;
-					count = num1 + 1;
-					bars[num1] = this.bars[num];
+					this.bars[kept++] = this.bars[index];
 				}
-				this.bars.RemoveRange(count, num - count);
+				this.bars.RemoveRange(kept, index - kept);
 			}
 			// One new line every 200 units scrolled; StartRun has already placed the first.
-			float single5 = (float)this.currentLineIndex * this.cellDistance;
-			this.totalDistance += single4;
-			if (single5 < this.totalDistance)
+			float nextLineDistance = this.currentLineIndex * this.cellDistance;
+			this.totalDistance += scrollDistance;
+			if (nextLineDistance < this.totalDistance)
 			{
 				this.currentLineIndex++;
 				this.SpawnBlocks(false);
@@ -587,11 +573,11 @@ public class NewSnakeOperatingZone : MonoBehaviour
 			}
 			if (null != this.finishLine)
 			{
-				vector2 = this.finishLine.myRectTransform.anchoredPosition;
-				vector2.y -= single4;
-				this.finishLine.myRectTransform.anchoredPosition = vector2;
+				position = this.finishLine.myRectTransform.anchoredPosition;
+				position.y -= scrollDistance;
+				this.finishLine.myRectTransform.anchoredPosition = position;
 				// The round is won once the finish line passes below the snake's y.
-				if (vector2.y < this.snake.myRectTransform.anchoredPosition.y)
+				if (position.y < this.snake.myRectTransform.anchoredPosition.y)
 				{
 					this.EndGame(true);
 				}
