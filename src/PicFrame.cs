@@ -31,30 +31,30 @@ public class PicFrame : MonoBehaviour
 	/// </summary>
 	private void UpdateImages(PicElementData config)
 	{
-		float single;
-		int length = (int)this.images.Length;
-		int length1 = (int)config.images.Length;
-		float single1 = 100f;
-		float single2 = -180f;
-		if (length1 == 1)
+		float scale;
+		int length = this.images.Length;
+		int imageCount = config.images.Length;
+		float firstY = 100f;
+		float stepY = -180f;
+		if (imageCount == 1)
 		{
-			single1 = 0f;
-			single2 = 0f;
+			firstY = 0f;
+			stepY = 0f;
 		}
-		else if (length1 == 2)
+		else if (imageCount == 2)
 		{
-			single1 = 100f;
-			single2 = -180f;
+			firstY = 100f;
+			stepY = -180f;
 		}
-		else if (length1 >= length)
+		else if (imageCount >= length)
 		{
-			single1 = 130f;
-			single2 = -130f;
+			firstY = 130f;
+			stepY = -130f;
 		}
 		for (int i = 0; i < length; i++)
 		{
 			// Frame slots with no matching config image are hidden.
-			if (i >= (int)config.images.Length)
+			if (i >= config.images.Length)
 			{
 				this.images[i].gameObject.SetActive(false);
 			}
@@ -62,16 +62,16 @@ public class PicFrame : MonoBehaviour
 			{
 				this.images[i].gameObject.SetActive(true);
 				Vector2 anchoredPosition = this.images[i].rectTransform.anchoredPosition;
-				anchoredPosition.y = single1 + single2 * (float)i;
+				anchoredPosition.y = firstY + stepY * i;
 				this.images[i].rectTransform.anchoredPosition = anchoredPosition;
 				this.images[i].sprite = this.spriteProvider(config.images[i]);
 				this.images[i].SetNativeSize();
 				// With more than one image, wide sprites are scaled down to 150 wide, keeping
 				// their aspect ratio.
-				if (length1 > 1 && this.images[i].rectTransform.sizeDelta.x > 150f)
+				if (imageCount > 1 && this.images[i].rectTransform.sizeDelta.x > 150f)
 				{
-					single = 150f / this.images[i].rectTransform.sizeDelta.x;
-					this.images[i].rectTransform.sizeDelta *= single;
+					scale = 150f / this.images[i].rectTransform.sizeDelta.x;
+					this.images[i].rectTransform.sizeDelta *= scale;
 				}
 			}
 		}
