@@ -144,21 +144,21 @@ public class LevelClearDialog : Dialog
 	/// </summary>
 	public void OnShowCompleted()
 	{
-		float num = 60f;
-		float num2 = 0f;
+		float dotSpacing = 60f;
+		float modeDotSpace = 0f;
 		// Ordinal 20, 40 and so on give remainder 0 and get no mode dot.
 		if (currentParam.CurrentLevelOrdinal % 20 > 0 && currentParam.CurrentLevelOrdinal % 20 < 6)
 		{
-			num2 = 143f;
+			modeDotSpace = 143f;
 		}
-		float num3 = (float)(-(currentParam.NumberOfLevelsInChapter + 1)) * num - num2;
-		num3 *= 0.5f;
+		float firstOffset = -(currentParam.NumberOfLevelsInChapter + 1) * dotSpacing - modeDotSpace;
+		firstOffset *= 0.5f;
 		Sequence sequence = DOTween.Sequence();
 		for (int i = 1; i <= currentParam.NumberOfLevelsInChapter; i++)
 		{
 			LevelDot levelDot = UnityEngine.Object.Instantiate(levelDotPrefab);
 			levelDot.myRectTransform.SetParent(dotsContainerTransform, false);
-			levelDot.myRectTransform.anchoredPosition = new Vector2((float)i * num + num3, 0f);
+			levelDot.myRectTransform.anchoredPosition = new Vector2(i * dotSpacing + firstOffset, 0f);
 			if (i < currentParam.CurrentLevel)
 			{
 				levelDot.Lighten(true, false);
@@ -184,13 +184,13 @@ public class LevelClearDialog : Dialog
 				sequence.Join(levelDot.myRectTransform.DOScale(Vector3.one, 0.25f));
 			}
 		}
-		if (num2 > 0f)
+		if (modeDotSpace > 0f)
 		{
 			PlayModeDot playModeDot = UnityEngine.Object.Instantiate(playModeDotPrefab);
 			playModeDot.setPlayMode(Reg.curTriedModeNum);
 			playModeDot.myRectTransform.SetParent(dotsContainerTransform, false);
 			// Puts the mode dot in the middle of the reserved gap, 30 units past the last dot.
-			playModeDot.myRectTransform.anchoredPosition = new Vector2((float)currentParam.NumberOfLevelsInChapter * num + num3 + num2 / 2f + 30f, 0f);
+			playModeDot.myRectTransform.anchoredPosition = new Vector2(currentParam.NumberOfLevelsInChapter * dotSpacing + firstOffset + modeDotSpace / 2f + 30f, 0f);
 			playModeDot.myRectTransform.localScale = Vector3.forward;
 			sequence.Join(playModeDot.myRectTransform.DOScale(Vector3.one, 0.25f));
 		}
@@ -206,7 +206,7 @@ public class LevelClearDialog : Dialog
 		vipButton.transform.localScale = Vector3.forward;
 		tweener = DOTween.Sequence();
 		int currentLevelOrdinal = currentParam.CurrentLevelOrdinal;
-		bool flag = false;
+		bool canWatchAd = false;
 		// Progress only ever moves forward; clearing an earlier level again is reported as a
 		// replay instead.
 		if (CPlayerPrefs.GetInt("levelProgress", 0) < currentLevelOrdinal)
@@ -223,7 +223,7 @@ public class LevelClearDialog : Dialog
 			// supply ad is requested and the dialog falls through to VIP or continue.
 			if (AppHintRewardAd.LevelAd.IsLoadedWhenShow() || AppHintRewardAd.SupplyAd.IsLoaded())
 			{
-				flag = true;
+				canWatchAd = true;
 				coinGroup.gameObject.SetActive(true);
 				coinGroup.Init(CurrencyController.GetBalance());
 				ReportHelper.LevelClear("show_ad", string.Empty);
@@ -233,7 +233,7 @@ public class LevelClearDialog : Dialog
 				AppHintRewardAd.SupplyAd.LoadAd();
 			}
 		}
-		if (flag)
+		if (canWatchAd)
 		{
 			continueButton.gameObject.SetActive(false);
 			vipButton.gameObject.SetActive(false);
