@@ -54,9 +54,9 @@ public class NewSnakeBlock : MonoPoolObject
 		this.myRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, size.x);
 		this.myRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, size.y);
 		this.blockCollider.size = size;
-		Vector2 vector2 = this.barrierCoillider.size;
-		vector2.x = size.x;
-		this.barrierCoillider.size = vector2;
+		Vector2 barrierSize = this.barrierCoillider.size;
+		barrierSize.x = size.x;
+		this.barrierCoillider.size = barrierSize;
 	}
 
 	public void SetData(GameCell answerInfo)
@@ -92,8 +92,8 @@ public class NewSnakeBlock : MonoPoolObject
 	{
 		if (other.CompareTag("Snake") && this.isAlive())
 		{
-			float single = Time.time - this.time;
-			if (single >= 0.2f)
+			float elapsed = Time.time - this.time;
+			if (elapsed >= 0.2f)
 			{
 				this.time = Time.time;
 				Reg.EventDispatcher.DispatchEventWith<NewSnakeBlock>("snakeCollision", this);
