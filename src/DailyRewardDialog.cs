@@ -209,19 +209,19 @@ public class DailyRewardDialog : Dialog
                     //单数
                     index = (list.Count - 1) / 2;
                     //最中间的一个特殊处理
-                    GameObject go = (GameObject)Instantiate(numImagePrefab, numImageTransform);
+                    GameObject go = Instantiate(numImagePrefab, numImageTransform);
                     go.GetComponent<Image>().sprite = list[index];
                     go.GetComponent<Image>().SetNativeSize();
                     go.transform.localPosition = Vector3.zero;
 
-                    int flag = 1;
+                    int direction = 1;
                     for (int j = 0; j < list.Count - 1; j++)
                     {
-                        GameObject numImage = (GameObject)Instantiate(numImagePrefab, numImageTransform);
-                        numImage.GetComponent<Image>().sprite = list[index + flag * (j / 2 + 1)];
+                        GameObject numImage = Instantiate(numImagePrefab, numImageTransform);
+                        numImage.GetComponent<Image>().sprite = list[index + direction * (j / 2 + 1)];
                         numImage.GetComponent<Image>().SetNativeSize();
-                        numImage.transform.localPosition = new Vector3(iconDistance * flag * (j / 2 + 1), 0);
-                        flag = flag * -1;
+                        numImage.transform.localPosition = new Vector3(iconDistance * direction * (j / 2 + 1), 0);
+                        direction = direction * -1;
                     }
                 }
                 else
@@ -229,24 +229,24 @@ public class DailyRewardDialog : Dialog
                     //双数
                     index = (list.Count - 2) / 2;
                     // Even digit count: the two middle digits sit at -15 and +15 and outer pairs
-                    // step by iconDistance. index moves by j * flag, so for 80 it visits 0 then 1,
-                    // placing 8 at -15 and 0 at +15.
-                    int flag = -1;
+                    // step by iconDistance. index moves by j * direction, so for 80 it visits 0
+                    // then 1, placing 8 at -15 and 0 at +15.
+                    int direction = -1;
                     for (int j = 0; j < list.Count; j++)
                     {
-                        index += j * flag;
-                        GameObject go = (GameObject)Instantiate(numImagePrefab, numImageTransform);
+                        index += j * direction;
+                        GameObject go = Instantiate(numImagePrefab, numImageTransform);
                         go.GetComponent<Image>().sprite = list[index];
                         go.GetComponent<Image>().SetNativeSize();
                         if (j <= 1)
                         {
-                            go.transform.localPosition = new Vector3(15 * flag * (j / 2 + 1), 0);
+                            go.transform.localPosition = new Vector3(15 * direction * (j / 2 + 1), 0);
                         }
                         else
                         {
-                            go.transform.localPosition = new Vector3(15 * flag + iconDistance * flag * (j / 2), 0);
+                            go.transform.localPosition = new Vector3(15 * direction + iconDistance * direction * (j / 2), 0);
                         }
-                        flag = flag * -1;
+                        direction = direction * -1;
                     }
                 }
             }
@@ -372,7 +372,7 @@ public class DailyRewardDialog : Dialog
         ReportHelper.BalanceChange("daily_reward", dayReward);
 
         GameObject diamond = BgImage.transform.Find("BackgroundImage/Item" + currentCount + "/DiamondImage").gameObject;
-        GameObject add = (GameObject)Instantiate(diamond, diamond.transform.parent);
+        GameObject add = Instantiate(diamond, diamond.transform.parent);
         add.transform.localPosition = diamond.transform.localPosition;
         // The copy is cloned under the item so it starts on the icon, then reparented to BgImage
         // so it can fly to the balance at (127, 875).
@@ -471,7 +471,7 @@ public class DailyRewardDialog : Dialog
             ReportHelper.BalanceChange("daily_reward_ad", watchADRewardNum);
 
             GameObject watchDiamond = diamondWatchImage;
-            GameObject add = (GameObject)Instantiate(watchDiamond, watchDiamond.transform.parent);
+            GameObject add = Instantiate(watchDiamond, watchDiamond.transform.parent);
             add.transform.localPosition = watchDiamond.transform.localPosition;
             add.transform.SetParent(BgImage.transform);
 
