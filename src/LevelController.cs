@@ -185,10 +185,10 @@ public class LevelController : MonoSingleton<LevelController>
 
         // Current and unlocked are both clamped to the last level, and the clamped values are
         // written back at once.
-        if (progressInfo.currentLevelOrdinal > 9281)
+        if (progressInfo.currentLevelOrdinal > TOTAL_LEVELS)
         {
-            progressInfo.currentLevelOrdinal = 9281;
-            progressInfo.unlockedLevelOrdinal = 9281;
+            progressInfo.currentLevelOrdinal = TOTAL_LEVELS;
+            progressInfo.unlockedLevelOrdinal = TOTAL_LEVELS;
             Save();
         }
 
@@ -252,12 +252,12 @@ public class LevelController : MonoSingleton<LevelController>
         // This is the end of the 200-block that holds the current ordinal, counting from 0. For
         // example, 9150 gives 9200, which does not exceed TOTAL_LEVELS, so nothing is requested.
         // 9281 gives 9400, and (9400 - 9281) / 200 is 0, so the loop body does not run either.
-        int currentNum = progressInfo.currentLevelOrdinal / 200 * 200 + 200;
+        int currentNum = progressInfo.currentLevelOrdinal / LEVEL_COUNT_PER_SEGMENT * LEVEL_COUNT_PER_SEGMENT + LEVEL_COUNT_PER_SEGMENT;
         if (currentNum > TOTAL_LEVELS)
         {
-            for (int i = 0; i < ((currentNum - TOTAL_LEVELS) / 200); i++)
+            for (int i = 0; i < ((currentNum - TOTAL_LEVELS) / LEVEL_COUNT_PER_SEGMENT); i++)
             {
-                int startLevel = (TOTAL_LEVELS + i * 200);
+                int startLevel = (TOTAL_LEVELS + i * LEVEL_COUNT_PER_SEGMENT);
                 GetNoDownloadLevels(startLevel);
             }
         }
@@ -312,7 +312,7 @@ public class LevelController : MonoSingleton<LevelController>
             // A bundled file with fewer than 200 levels is partial. The host's level string is
             // parsed now and the host is asked again with flag 0. A full file only asks the host
             // with flag 1.
-            if (rootNode["levels"].AsArray.Count < 200)
+            if (rootNode["levels"].AsArray.Count < LEVEL_COUNT_PER_SEGMENT)
             {
                 HandleLevelCoroutine(startLevel);
                 AddLevelInfoToChapterDict(startLevel);
@@ -386,7 +386,7 @@ public class LevelController : MonoSingleton<LevelController>
     private void GetNoDownloadLevels(int currentLevel)
     {
         // This is the segment's 1-based start. For example, 389 gives 201 and 400 gives 401.
-        int startLevel = currentLevel / 200 * 200 + 1;
+        int startLevel = currentLevel / LEVEL_COUNT_PER_SEGMENT * LEVEL_COUNT_PER_SEGMENT + 1;
         // Near the end of a segment (remainder 189..199), the next segment is requested ahead of
         // time. For example, 389 requests 401. A remainder of 0 requests the segment at
         // startLevel.
@@ -411,9 +411,9 @@ public class LevelController : MonoSingleton<LevelController>
         // This is the same start computation as in GetNoDownloadLevels, clamped to 9281. For
         // example, 389 gives 201 and 400 gives 401.
         int untilLevel = currentLevel / LEVEL_COUNT_PER_SEGMENT * LEVEL_COUNT_PER_SEGMENT + 1;
-        if (untilLevel > 9281)
+        if (untilLevel > TOTAL_LEVELS)
         {
-            untilLevel = 9281;
+            untilLevel = TOTAL_LEVELS;
         }
         // 一个关卡段数量为200
         if (currentLevel % LEVEL_COUNT_PER_SEGMENT >= LEVEL_TO_REQUEST_DATA)
@@ -625,7 +625,7 @@ public class LevelController : MonoSingleton<LevelController>
 
         // This is the first ordinal of the segment that holds the current level. For example,
         // current 389 gives 201.
-        int startLevel = (progressInfo.currentLevelOrdinal - 1) / 200 * 200 + 1;
+        int startLevel = (progressInfo.currentLevelOrdinal - 1) / LEVEL_COUNT_PER_SEGMENT * LEVEL_COUNT_PER_SEGMENT + 1;
         int chapter = 1;
         int level = 1;
 
