@@ -56,8 +56,8 @@ public class CrossDisplayZoneLayout : IDisplayZoneLayout<CrossAnswerInfo>
 	{
 		// Cells are sized to fit numX cells plus numX - 1 gaps. For example, width 1000 and 5
 		// columns give 1000 / 5.24 ≈ 190.8.
-		cellSize = parentTransform.rect.width / ((float)levelInfo.numX + (float)(levelInfo.numX - 1) * 0.06f);
-		float heightCellSize = Mathf.Min(parentTransform.rect.height / ((float)levelInfo.numY + (float)(levelInfo.numY - 1) * 0.06f), 198f);
+		cellSize = parentTransform.rect.width / (levelInfo.numX + (levelInfo.numX - 1) * CELL_GAP);
+		float heightCellSize = Mathf.Min(parentTransform.rect.height / (levelInfo.numY + (levelInfo.numY - 1) * CELL_GAP), MAX_CELL_SIZE);
 		// The smaller of the width fit and the capped height fit is used, so the grid fits both
 		// ways.
 		if (heightCellSize < cellSize)
@@ -66,9 +66,9 @@ public class CrossDisplayZoneLayout : IDisplayZoneLayout<CrossAnswerInfo>
 		}
 		// Centres the grid: the start is the first cell's centre, which assumes a centre pivot on
 		// each cell.
-		startFromX = (parentTransform.rect.width - 1.06f * cellSize * (float)(levelInfo.numX - 1)) * 0.5f;
+		startFromX = (parentTransform.rect.width - 1.06f * cellSize * (levelInfo.numX - 1)) * 0.5f;
 		// Y is negative because rows go down from the top of the parent.
-		startFromY = (1.06f * cellSize * (float)(levelInfo.numY - 1) - parentTransform.rect.height) * 0.5f;
+		startFromY = (1.06f * cellSize * (levelInfo.numY - 1) - parentTransform.rect.height) * 0.5f;
 		foreach (KeyValuePair<string, CrossAnswerInfo> answerInfo in levelInfo.answerInfos)
 		{
 			CrossAnswerInfo answer = answerInfo.Value;
@@ -119,7 +119,7 @@ public class CrossDisplayZoneLayout : IDisplayZoneLayout<CrossAnswerInfo>
 			{
 				if (null != wordCells[j, i])
 				{
-					wordCells[j, i].myRectTransform.anchoredPosition = new Vector2(startFromX + (float)i * step, startFromY - (float)j * step);
+					wordCells[j, i].myRectTransform.anchoredPosition = new Vector2(startFromX + i * step, startFromY - j * step);
 				}
 			}
 		}
