@@ -69,8 +69,8 @@ public class NormalDisplayZoneLayout<T> : IDisplayZoneLayout<T> where T : Answer
 	private float FitCellSize(int columns, int numAnswers)
 	{
 		int rows = (numAnswers + columns - 1) / columns;
-		float widthCellSize = AreaWidth / ((float)(columns * maxLetters) + (float)(columns * (maxLetters - 1)) * CELL_GAP + (float)(columns - 1));
-		float heightCellSize = parentTransform.rect.height / ((float)rows + (float)(rows - 1) * CELL_GAP);
+		float widthCellSize = AreaWidth / (columns * maxLetters + columns * (maxLetters - 1) * CELL_GAP + (columns - 1));
+		float heightCellSize = parentTransform.rect.height / (rows + (rows - 1) * CELL_GAP);
 		return Mathf.Min(Mathf.Min(widthCellSize, heightCellSize), MAX_CELL_SIZE);
 	}
 
@@ -121,20 +121,20 @@ public class NormalDisplayZoneLayout<T> : IDisplayZoneLayout<T> where T : Answer
 	public void Layout()
 	{
 		float step = (1f + CELL_GAP) * cellSize;
-		float columnWidth = (float)maxLetters * step - CELL_GAP * cellSize;
-		float blockWidth = (float)numColumns * columnWidth + (float)(numColumns - 1) * cellSize;
+		float columnWidth = maxLetters * step - CELL_GAP * cellSize;
+		float blockWidth = numColumns * columnWidth + (numColumns - 1) * cellSize;
 		float startFromX = (AreaWidth - blockWidth) * 0.5f;
-		float startFromY = (step * (float)(numRows - 1) - parentTransform.rect.height) * 0.5f;
+		float startFromY = (step * (numRows - 1) - parentTransform.rect.height) * 0.5f;
 		for (int k = 0; k < answerCells.Count; k++)
 		{
 			List<LetterCell> list = answerCells[k];
 			int column = k / numRows;
 			int row = k % numRows;
-			float rowWidth = (float)list.Count * step - CELL_GAP * cellSize;
-			float x = startFromX + (float)column * (columnWidth + cellSize) + (columnWidth - rowWidth + cellSize) * 0.5f;
+			float rowWidth = list.Count * step - CELL_GAP * cellSize;
+			float x = startFromX + column * (columnWidth + cellSize) + (columnWidth - rowWidth + cellSize) * 0.5f;
 			for (int i = 0; i < list.Count; i++)
 			{
-				list[i].myRectTransform.anchoredPosition = new Vector2(x + (float)i * step, startFromY - (float)row * step);
+				list[i].myRectTransform.anchoredPosition = new Vector2(x + i * step, startFromY - row * step);
 			}
 		}
 	}

@@ -105,8 +105,8 @@ public static class PathGenerator {
         
         int numSections = pts.Length - 3;
         // Clamping keeps t equal to 1 on the last section instead of indexing past the array.
-        int currPt = Mathf.Min(Mathf.FloorToInt(t * (float)numSections), numSections - 1);
-        float u = t * (float)numSections - (float)currPt;
+        int currPt = Mathf.Min(Mathf.FloorToInt(t * numSections), numSections - 1);
+        float u = t * numSections - currPt;
 
         Vector3 a = pts[currPt];
         Vector3 b = pts[currPt + 1];
