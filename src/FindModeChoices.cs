@@ -91,8 +91,8 @@ public class FindModeChoices : MonoBehaviour
                     Image answerImage = Instantiate<Image>(answerImagePrefab, targetImageTransform);
                     answerImage.sprite = answerSprites.Find(x => x.name == answerData.image);
                     answerImage.SetNativeSize();
-                    // Scales design positions by the aspect ratio against a 1920x1080 layout; on a
-                    // 1920x1080 screen the factor is 1, on 2400x1080 it is 0.8.
+                    // Scales design positions by the aspect ratio against a 1080x1920 portrait
+                    // layout; a 1080-wide screen gives 1 at 1920 high and 1.25 at 2400 high.
                     float scale = (float) Screen.height * 1080 / ((float) Screen.width * 1920);
                     answerImage.rectTransform.anchoredPosition = new Vector2(answerData.x, answerData.y) * scale;
 
