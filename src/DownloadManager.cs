@@ -62,11 +62,16 @@ public class DownloadManager
 
     public void OnDownloadCompleted(object sender, AsyncCompletedEventArgs e)
     {
-        // On error the callback is never raised and the .tmp file is left behind.
+        // On error the callback is never raised, as there is no file to play, and the partial
+        // .tmp file is deleted.
         if (e == null || e.Error == null)
         {
             File.Move(localFile + TMP, localFile);
             NotifyCompleted(true);
+        }
+        else
+        {
+            File.Delete(localFile + TMP);
         }
     }
 

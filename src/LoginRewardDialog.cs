@@ -175,8 +175,8 @@ public class LoginRewardDialog : Dialog
     private void OnVideoClosed(AppEvent evt)
     {
 
-        // Nothing is credited on close; with a reward the gems came from OnVideoReward, and
-        // without one the plain amount is only displayed.
+        // With a reward the gems came from OnVideoReward; a video closed before its reward gets
+        // the plain amount credited here, as Claim does.
         int diamonds;
         if (hasReward)
         {
@@ -185,6 +185,7 @@ public class LoginRewardDialog : Dialog
         else
         {
             diamonds = initReward;
+            CurrencyController.ChangeBalanceBy(diamonds, true);
         }
 
         closeAndCleanUp();

@@ -327,7 +327,7 @@ public class Pic2WordOperatingZone : MonoBehaviour, IPointerUpHandler, IPointerD
         else if (matchedWords.Add(wordFrame.Word))
         {
             matchedCount++;
-            if(levelConfig.items.Length == matchedCount)
+            if(Mathf.Min(levelConfig.items.Length, 3) == matchedCount)
             {
                 Reg.EventDispatcher.DispatchEventWith("roundWillFinish", true);
                 roundOver = true;

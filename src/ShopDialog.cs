@@ -40,18 +40,15 @@ public class ShopDialog : Dialog
 	void Awake()
 	{
 		springAction = GetComponent<SpringAction>();
-		// Ad availability is sampled once here; the video listeners below and their removal in
-		// Cleanup both depend on this same flag, so it must not change afterwards.
+		// Ad availability is sampled once here for the watch-ad button; the video listeners are
+		// added either way, so an ad that loads later still shows it.
 		canWatchAd = AppHintRewardAd.Instance.IsLoadedWhenShow();
 
 		Reg.EventDispatcher.AddEventListener<AppEvent<string>>("paymentSuccessed", OnPaymentSuccessed);
 		Reg.EventDispatcher.AddEventListener<AppEvent<float>>("animateCurrency", OnAnimateCurrency);
-		if ( canWatchAd )
-		{
-			Reg.EventDispatcher.AddEventListener<AppEvent>("videoLoaded", OnVideoLoaded);
-			Reg.EventDispatcher.AddEventListener<AppEvent<string>>("videoRewarded", OnVideoRewarded);
-			Reg.EventDispatcher.AddEventListener<AppEvent>("videoClosed", OnVideoClose);
-		}
+		Reg.EventDispatcher.AddEventListener<AppEvent>("videoLoaded", OnVideoLoaded);
+		Reg.EventDispatcher.AddEventListener<AppEvent<string>>("videoRewarded", OnVideoRewarded);
+		Reg.EventDispatcher.AddEventListener<AppEvent>("videoClosed", OnVideoClose);
 	}
 
 
@@ -285,12 +282,9 @@ public class ShopDialog : Dialog
 
 		Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("paymentSuccessed", OnPaymentSuccessed);
 		Reg.EventDispatcher.RemoveEventListener<AppEvent<float>>("animateCurrency", OnAnimateCurrency);
-		if ( canWatchAd )
-		{
-			Reg.EventDispatcher.RemoveEventListener<AppEvent>("videoLoaded", OnVideoLoaded);
-			Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("videoRewarded", OnVideoRewarded);
-			Reg.EventDispatcher.RemoveEventListener<AppEvent>("videoClosed", OnVideoClose);
-		}
+		Reg.EventDispatcher.RemoveEventListener<AppEvent>("videoLoaded", OnVideoLoaded);
+		Reg.EventDispatcher.RemoveEventListener<AppEvent<string>>("videoRewarded", OnVideoRewarded);
+		Reg.EventDispatcher.RemoveEventListener<AppEvent>("videoClosed", OnVideoClose);
 	}
 
 

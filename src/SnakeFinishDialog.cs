@@ -280,6 +280,8 @@ public class SnakeFinishDialog : Dialog
     {
         if (isSuccess)
         {
+            // The base reward stands until the video pays, so a video closed early keeps it.
+            Reg.RewardsForSnakeTry = rewardNum;
             MonoSingleton<VideoController>.Instance.TryLookVideo("new_mode_reward");
             FirebaseAnalyticsUtil.recordUserBehavior("Snake_Finish_double");
         }

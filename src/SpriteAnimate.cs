@@ -82,9 +82,9 @@ public class SpriteAnimate : MonoBehaviour
                     if(currentCount>=playCount)
                     {
                         // 播放完成
+                        Stop();
                         if (OnAnimCompleted != null)
                         {
-                            Stop();
                             OnAnimCompleted(this);
                         }
                     }

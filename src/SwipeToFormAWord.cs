@@ -37,13 +37,13 @@ public class SwipeToFormAWord : Guide
 
     protected override void OnShow(GuideContext ctx)
     {
-        KillScheduledTask();
         var c = ctx as SwipeToFormAWordContext;
         // Showing the same word again keeps the running demo instead of restarting it.
         if (AnswerInfo.Equals(c.word,currentWord))
         {
             return;
         }
+        KillScheduledTask();
         currentWord = c.word;
         letterBoxes = c.GetLetterBoxesWithWord(currentWord);
         var positions = letterBoxes.ConvertAll(x => x.transform.position);

@@ -91,6 +91,21 @@ public class ClassicTests : GameTest
     }
 
     [Fact]
+    public void TheSwipeGuideShownAgainForItsWordWhileItWaitsToStartGoesOn()
+    {
+        Play();
+        GameObject hand = Object.FindObjectOfType<SwipeToFormAWord>().hand.gameObject;
+        // A swipe hides the guide and its end shows it anew; a hint shows it again for the same word
+        // while it waits to start.
+        Swipe("T");
+        Assert.False(hand.activeSelf);
+        Tap("Main/HintButton");
+        Run(0.5f);
+        Assert.True(hand.activeSelf);
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void HintRevealsALetterForItsDiamondsAndOpensTheShopWhenShort()
     {
         Play();

@@ -89,6 +89,16 @@ public abstract class GameTest : IDisposable
     // Taps a button of the dialog on top, by its path inside the dialog.
     protected static void TapIn(string path) { Tap(CurrentDialog.name + "/" + path); }
 
+    // The player closes the rewarded videos shown from now on before they pay: the app reports the close alone.
+    protected static void CloseVideosEarly()
+    {
+        AndroidDevice.Handle("com.word.puzzle.game.connect.adbridge.AdBridge", "showRewardedVideo", a =>
+        {
+            AndroidDevice.UnitySendMessage("AndroidAdBridge", "OnRewardedVideoClosed", (string)a[0]);
+            return null;
+        });
+    }
+
     protected static void Back()
     {
         Input.PressKey(KeyCode.Escape);

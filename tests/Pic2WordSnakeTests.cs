@@ -140,6 +140,15 @@ public class Pic2WordSnakeTests : GameTest
         // From the second round on, a round not finished in time is lost.
         Run(8.5f);
         Assert.Contains(0.4f, Hearts);
+        // A level of four items lays out three pairs, and those three finish the round.
+        Run(1.5f);
+        score = Score;
+        Zone.SetData(JsonUtility.FromJson<PicLevelDataLoader.PicLevelConfig>("{\"items\": [{\"images\": [\"sun\"], \"word\": \"SUN\"}, "
+            + "{\"images\": [\"moon\"], \"word\": \"MOON\"}, {\"images\": [\"star\"], \"word\": \"STAR\"}, {\"images\": [\"cat\"], \"word\": \"CAT\"}]}"));
+        Run(0.5f);
+        Assert.Equal(3, Pics.Length);
+        foreach (PicFrame pic in Pics) Join(pic, WordOf(pic));
+        Assert.Equal((int.Parse(score) + 10).ToString(), Score);
         AssertNoErrors();
     }
 
@@ -219,6 +228,19 @@ public class Pic2WordSnakeTests : GameTest
         Enter(() => SceneHelper.GotoSnakeScene());
         Assert.Equal("Level: 2", SnakeText("LevelText"));
         Assert.Equal(5, Snake.Length);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void SnakeWinsDiamondsKeptWhenTheDoublingVideoIsClosedEarly()
+    {
+        Boot();
+        Enter(() => SceneHelper.GotoSnakeScene());
+        RunUntil(() => CurrentDialog is SnakeFinishDialog, 5f);
+        CloseVideosEarly();
+        Tap("WatchADButton");
+        RunUntil(() => SceneHelper.HOME == UnityEngine.SceneManagement.SceneManager.GetActiveScene().name && !ScenesController.Instance.IsSceneLoading, 3f);
+        Assert.Equal(5, Reg.RewardsForSnakeTry);
         AssertNoErrors();
     }
 

@@ -70,6 +70,19 @@ public class RewardTests : GameTest
         AssertNoErrors();
     }
 
+    [Fact]
+    public void LoginRewardVideoClosedBeforeItPaysCreditsThePlainAmount()
+    {
+        Relaunch(50);
+        int balance = CurrencyController.GetBalance();
+        CloseVideosEarly();
+        TapIn("MainPanel/WatchADButton");
+        Run(3f);
+        Assert.Equal(balance + 50, CurrencyController.GetBalance());
+        Assert.Contains("dialog CollectDiamondsDialog", GameHost.Log);
+        AssertNoErrors();
+    }
+
     static DailyRewardDialog WinDaily()
     {
         RewardsController.Instance.GameOver(DailyRewardType.Win);
@@ -405,15 +418,37 @@ public class RewardTests : GameTest
         AssertNoErrors();
     }
 
-    [Fact]
-    public void FloatVideoWithContentFromTheBridgeShowsAtLevelClear()
+    // Boots with an offer from the bridge whose video is served at root, and opens a level.
+    void PlayWithFloatVideo(string root)
     {
-        string root = Serve(path => new byte[] { 1, 2, 3 });
         Boot();
         AndroidDevice.Handle(AdBridge, "getTransferFlowAds",
             a => "{\"offers\":[{\"appId\":172,\"pkg\":\"com.example.cats\",\"videoUrl\":\"" + root + "v.mp4\",\"title\":\"Hello Cats\",\"callToAction\":\"Play Now\"}]}");
         AndroidDevice.Handle("com.word.puzzle.game.connect.config.RemoteConfigHelper", "isKeyEnable", a => (string)a[0] == "float_ad");
         Tap("Home/PlayButton");
+    }
+
+    [Fact]
+    public void FloatVideoWhoseDownloadFailsLeavesNoPartFile()
+    {
+        bool asked = false;
+        string root = Serve(path => { asked = true; return new byte[0]; });
+        PlayWithFloatVideo(root);
+        string file = DownloadManager.GetLocalFile(root + "v.mp4");
+        for (int i = 0; i < 300 && (!asked || System.IO.File.Exists(file + DownloadManager.TMP)); i++)
+        {
+            GameHost.Frame();
+            System.Threading.Thread.Sleep(10);
+        }
+        Assert.False(System.IO.File.Exists(file) || System.IO.File.Exists(file + DownloadManager.TMP));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void FloatVideoWithContentFromTheBridgeShowsAtLevelClear()
+    {
+        string root = Serve(path => new byte[] { 1, 2, 3 });
+        PlayWithFloatVideo(root);
         for (int i = 0; i < 300 && !System.IO.File.Exists(DownloadManager.GetLocalFile(root + "v.mp4")); i++)
         {
             GameHost.Frame();

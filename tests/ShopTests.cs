@@ -80,6 +80,28 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void TheShopsVideoPaysAndOneThatLoadsWhileItIsOpenTurnsItsButtonOn()
+    {
+        OpenShop();
+        int balance = CurrencyController.GetBalance();
+        Item<WatchAd>(x => true).watchButton.onClick.Invoke();
+        Run(1f);
+        Assert.True(CurrencyController.GetBalance() > balance);
+        TapIn("MainPanel/CloseButton");
+        Run(1f);
+        // The video was used up: the shop opens with the button off and turns it on once the next loads.
+        Tap("Home/ShopButton");
+        WatchAd watch = Item<WatchAd>(x => true);
+        Run(0.5f);
+        Assert.True(watch.watchButton.interactable);
+        balance = CurrencyController.GetBalance();
+        watch.watchButton.onClick.Invoke();
+        Run(1f);
+        Assert.True(CurrencyController.GetBalance() > balance);
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void PaidPackAddsItsDiamondsOnceAndShowsSuccess()
     {
         OpenShop();
