@@ -89,7 +89,7 @@ public class ShopTests : GameTest
         Assert.True(CurrencyController.GetBalance() > balance);
         TapIn("MainPanel/CloseButton");
         Run(1f);
-        // The video was used up: the shop opens with the button off and turns it on once the next loads.
+        // The video was used up: the shop opens while the next one loads and turns its button on once it has.
         Tap("Home/ShopButton");
         WatchAd watch = Item<WatchAd>(x => true);
         Run(0.5f);
